@@ -1,0 +1,45 @@
+// Stand-in for the Unity engine: Toggle (isOn; a change fires onValueChanged; a click flips it).
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public class Toggle : Selectable, IPointerClickHandler
+	{
+		public enum ToggleTransition
+		{
+			None,
+			Fade
+		}
+
+		[Serializable]
+		public class ToggleEvent : UnityEvent<bool>
+		{
+		}
+
+		public ToggleTransition toggleTransition = ToggleTransition.Fade;
+		public ToggleEvent onValueChanged = new ToggleEvent();
+
+		[SerializeField]
+		bool m_IsOn;
+
+		public bool isOn
+		{
+			get { return m_IsOn; }
+			set
+			{
+				if (m_IsOn == value) return;
+				m_IsOn = value;
+				onValueChanged.Invoke(m_IsOn);
+			}
+		}
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (eventData.button != PointerEventData.InputButton.Left) return;
+			if (!IsActive() || !IsInteractable()) return;
+			isOn = !isOn;
+		}
+	}
+}
