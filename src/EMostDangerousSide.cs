@@ -1,0 +1,6 @@
+public enum EMostDangerousSide
+{
+	None,
+	Left,
+	Right
+}

@@ -1,0 +1,5 @@
+public enum ENPCCarDirection
+{
+	Forward,
+	Backward
+}

@@ -1,0 +1,7 @@
+public enum ENPCCarSpeed
+{
+	Slow,
+	Mid,
+	Fast,
+	Broken
+}

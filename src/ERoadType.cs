@@ -1,0 +1,6 @@
+public enum ERoadType
+{
+	Straight,
+	CurveLeft,
+	CurveRight
+}

@@ -1,0 +1,8 @@
+public enum ESwipeDirection
+{
+	None,
+	Up,
+	Right,
+	Down,
+	Left
+}

@@ -1,0 +1,4 @@
+public enum ETaskGameType
+{
+	Default
+}

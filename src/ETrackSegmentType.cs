@@ -1,0 +1,6 @@
+public enum ETrackSegmentType
+{
+	Regular,
+	Orange,
+	Split
+}

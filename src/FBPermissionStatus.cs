@@ -1,0 +1,5 @@
+public enum FBPermissionStatus
+{
+	Granted,
+	Declined
+}

@@ -1,0 +1,5 @@
+public enum LangSetting
+{
+	UserSettings,
+	System
+}

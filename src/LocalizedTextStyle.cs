@@ -1,0 +1,5 @@
+public enum LocalizedTextStyle
+{
+	Caps,
+	LowerCase
+}

@@ -1,0 +1,8 @@
+public enum MapDifficulty
+{
+	Tutorial,
+	Easy,
+	Medium,
+	Hard,
+	Nightmare
+}

@@ -1,0 +1,6 @@
+// The value indexes TrackCreator's environment arrays.
+public enum MapEnvironments
+{
+	Default,
+	Beach
+}

@@ -1,0 +1,2 @@
+// Plain callback with no arguments (pool, landing and track assembly hooks).
+public delegate void SimpleDelegate();

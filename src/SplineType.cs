@@ -1,0 +1,5 @@
+public enum SplineType
+{
+	Bezier,
+	Hermite
+}

@@ -1,0 +1,32 @@
+// Mission stats; the order follows LevelTask's switch (serialized in level and spawner data).
+public enum TaskType
+{
+	coinHits,
+	bigCoinHits,
+	jumpedTacos,
+	jumpedVallasBajas,
+	jumpedVochos,
+	jumpedJettas,
+	nearMissVochos,
+	nearMissJettas,
+	nearMissPeseros,
+	nearMissTacos,
+	nearMissVallaAlta,
+	nearMissVallaBaja,
+	runMeters,
+	scorePoints,
+	VallaAltaSlide,
+	AngelReached,
+	BellasArtesReached,
+	breakableObstacleHits,
+	jumpMayanCalendar,
+	nearMissMayanCalendar,
+	nearMissMask,
+	slideBeachSign,
+	nearMissBeachSign,
+	jumpJetSki,
+	nearMissJetSki,
+	nearMissJeep,
+	ChichenItzaReached,
+	NohochMulReached
+}
