@@ -228,7 +228,7 @@ public class AudioManager : MonoSingleton<AudioManager>
 		currentMusicAudioSource.Play();
 	}
 
-	public static void PlaySFX(string sfxName, GameObject go, float volume, float pitch, float delay, bool loop = false)
+	public static void PlaySFX(string sfxName, GameObject go, float volume = 1f, float pitch = 1f, float delay = 0f, bool loop = false)
 	{
 		// When SFX volume is 0 or below, no coroutine is queued at all.
 		if (MonoSingleton<AudioManager>.Instance.sfxVolume > 0)
@@ -268,7 +268,7 @@ public class AudioManager : MonoSingleton<AudioManager>
 		}
 	}
 
-	public static void PlayUISFX(string sfxName, float volume, float pitch, bool loop = false, bool stopPrevious = false)
+	public static void PlayUISFX(string sfxName, float volume = 1f, float pitch = 1f, bool loop = false, bool stopPrevious = false)
 	{
 		if (MonoSingleton<AudioManager>.Instance.sfxVolume > 0)
 		{

@@ -194,10 +194,10 @@ public class CarUserInput : OptimizedGameObject {
             cachedCar.SendMessage("EnterCrashMode");
         }
         if (Input.GetKeyDown(KeyCode.L)) {
-            cachedCar.SendMessage("PowerUpLevitate", 20);
+            cachedCar.SendMessage("EnableFloatingAlrator", 20);
         }
         if (Input.GetKeyDown(KeyCode.H)) {
-            cachedCar.SendMessage("EnterHeadstart", 10);
+            cachedCar.SendMessage("ActivateHeadStart", 10);
         }
         if (Input.GetKeyDown(KeyCode.M)) {
             UserDataManager.Coins += 1000;

@@ -12,7 +12,7 @@ public class FBWrapper
     public const int ERROR = -1;
     public const int OK = 1;
 
-    public static void FriendList(FBCallback<IList<FBUser>> cb, string fields = "")
+    public static void FriendList(FBCallback<IList<FBUser>> cb = null, string fields = "")
     {
         string endPoint = $"/me/friends";
         Dictionary<string, string> dic = new Dictionary<string, string>{
@@ -178,7 +178,7 @@ public class FBWrapper
                 foreach (Dictionary<string, object> p in d as List<object>)
                 {
                     // Any status other than "granted" is treated as declined.
-                    var perm = new FBPermission(p["permission"].ToString(), p["status"].ToString() == "granted" ? FBPermissionStatus.granted : FBPermissionStatus.declined);
+                    var perm = new FBPermission(p["permission"].ToString(), p["status"].ToString() == "granted" ? FBPermissionStatus.Granted : FBPermissionStatus.Declined);
                     data.Add(perm);
                 }
             }

@@ -5,6 +5,8 @@ using UnityEngine.SceneManagement;
 public enum SeasonUIType{
 	Cupido,
 	Day,
+	Hallowen,
+	Valentine,
 }
 
 public class SeasonUI : MonoBehaviour {

@@ -321,7 +321,7 @@ public class TrackCreator : OptimizedGameObject
 			trackSegments.RemoveAt(0);
 		}
 
-		Transform segment = PoolManager.Pools[sharedPool ? "SharedTrackSegments" : "TrackSegments"].Spawn(trackSegmentArray[trackSegmentIndex]);
+		Transform segment = PoolManager.Pools[sharedPool ? "SharedTrackSegments" : "TrackSegments"].Spawn(trackSegmentArray[trackSegmentIndex]).cachedTransform;
 
 		TrackSegment trackSegment = segment.GetComponent<TrackSegment>();
 

@@ -20,7 +20,7 @@ public class UIMapFbFriend : MonoBehaviour {
 		{
 			foreach(SeasonUI ui in this.transform.GetComponentsInChildren<SeasonUI>(true))
 			{
-				if (ui.Type == SeasonUIType.Halloween)
+				if (ui.Type == SeasonUIType.Hallowen)
 				{
 					ui.gameObject.SetActive(true);
 				}

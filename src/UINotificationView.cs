@@ -61,7 +61,7 @@ public class UINotificationView : UIView
     /// Start de show notification coroutine
     /// </summary>
     /// <param name="sender">Recipient of the notification OnNotificationView call will be sent.</param>
-    public void ShowNotification(UIView sender)
+    public void ShowNotification(UIView sender = null)
     {
         // Stored before showing so OnOptionClick can report back to whoever opened this
         // notification.
