@@ -1,0 +1,33 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+// Runs the host (the game from its first scene) as its own process, with its own data folder, feeding it typed
+// commands; returns everything it printed. A fresh process gives a fresh game: the game keeps much in statics.
+public class HostRun
+{
+	public readonly string DataPath = Path.Combine(Path.GetTempPath(), "alrator-test-" + Guid.NewGuid().ToString("N"));
+
+	public string Run(string commands, string scene = null)
+	{
+		ProcessStartInfo info = new ProcessStartInfo("dotnet");
+		info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+		if (scene != null)
+		{
+			info.ArgumentList.Add(scene);
+		}
+		info.Environment["ALRATOR_DATA_PATH"] = DataPath;
+		info.RedirectStandardInput = true;
+		info.RedirectStandardOutput = true;
+		info.RedirectStandardError = true;
+		using (Process process = Process.Start(info))
+		{
+			process.StandardInput.Write(commands.Replace(";", "\n") + "\nquit\n");
+			process.StandardInput.Close();
+			System.Threading.Tasks.Task<string> error = process.StandardError.ReadToEndAsync();
+			string output = process.StandardOutput.ReadToEnd();
+			process.WaitForExit();
+			return output + error.Result;
+		}
+	}
+}
