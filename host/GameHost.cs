@@ -14,5 +14,8 @@ public static class GameHost
 		SystemManagerPrefab.Register();
 		AudioAssets.Register();
 		BootScene.Register();
+		MapScenes.Register();
+		GameScene.Register();
+		LegacyScenes.Register();
 	}
 }

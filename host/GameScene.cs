@@ -1,0 +1,9 @@
+// placeholder
+using UnityEngine;
+
+public static class GameScene
+{
+	public static void Register()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// placeholder
+using UnityEngine;
+
+public static class LegacyScenes
+{
+	public static void Register()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// placeholder
+using UnityEngine;
+
+public static class MapScenes
+{
+	public static void Register()
+	{
+	}
+}
