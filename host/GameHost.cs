@@ -17,5 +17,6 @@ public static class GameHost
 		MapScenes.Register();
 		GameScene.Register();
 		LegacyScenes.Register();
+		UtilityAssets.Register();
 	}
 }

@@ -1,0 +1,9 @@
+// placeholder
+using UnityEngine;
+
+public static class UtilityAssets
+{
+	public static void Register()
+	{
+	}
+}
