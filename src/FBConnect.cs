@@ -73,7 +73,7 @@ public class FBConnect : MonoBehaviour
             }
             else
             {
-                FB.LogInWithPublishPermissions(new string[] { "public_profile" }, OnLogin);
+                FB.LogInWithPublishPermissions(new string[] { LoginScope }, OnLogin);
             }
         }
     }
