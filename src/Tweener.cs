@@ -130,9 +130,7 @@ public class Tweener : MonoBehaviour
 			if (t <= startDelay) {
 				newT	= 0;
 			} else if (t >= startDelay + duration) {
-				// Returning duration rather than 1 would be needed for an exact end value. With 1,
-				// the curve is sampled at 1/duration.
-				newT	= 1;
+				newT	= duration;
 			} else {
 				// The result is kept in 0..duration so that sampleFunction normalises it to 0..1.
 				newT	= t - startDelay;
