@@ -29,7 +29,8 @@ public class FiniteStateMachine : OptimizedGameObject
 	private Dictionary<string, State> states = new Dictionary<string, State>();
 	private State _currentState;
 	private State _previousState;
-	// A delayed SetState waits here; any later SetState replaces it.
+	// SetState waits here until the machine's next Update (and its delay); any later SetState replaces it. Coin
+	// and the pooled cars set a state while being spawned, before they are placed, and enter it once placed.
 	private string pendingState;
 	private float pendingDelay;
 
@@ -52,14 +53,8 @@ public class FiniteStateMachine : OptimizedGameObject
 
 	public void SetState(string stateName, float delay = 0)
 	{
-		if (delay > 0)
-		{
-			pendingState = stateName;
-			pendingDelay = delay;
-			return;
-		}
-		pendingState = null;
-		ChangeState(stateName);
+		pendingState = stateName;
+		pendingDelay = delay;
 	}
 
 	public Coroutine StartExternalCoroutine(IEnumerator routine)
