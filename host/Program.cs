@@ -11,6 +11,8 @@ public static class Program
 		server.Start();
 		GameHost.Register(server);
 		Application.LoadLevel(args.Length > 0 ? args[0] : GameHost.FirstScene);
+		// The scene is built at the end of the first frame; its Start runs in the second.
+		UnityPlayer.Frame();
 		UnityPlayer.Frame();
 		string line;
 		while (!UnityPlayer.quitRequested && (line = Console.ReadLine()) != null)

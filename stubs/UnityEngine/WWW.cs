@@ -46,7 +46,9 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return m_Task.IsCompleted; } }
-		public override bool keepWaiting { get { return !isDone; } }
+		// A yielded request holds the frame until its reply is in, so it is done on the next frame whatever the
+		// wall clock says, and runs repeat exactly.
+		public override bool keepWaiting { get { m_Task.Wait(); return false; } }
 
 		// Until done: no error, no data.
 		public string error { get { return isDone ? m_Error : null; } }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -8,7 +9,8 @@ public class HostRun
 {
 	public readonly string DataPath = Path.Combine(Path.GetTempPath(), "alrator-test-" + Guid.NewGuid().ToString("N"));
 
-	public string Run(string commands, string scene = null)
+	// environment: more settings for this run (e.g. FB_STANDIN_USER, SCORE_SERVER_DATA).
+	public string Run(string commands, string scene = null, IDictionary<string, string> environment = null)
 	{
 		ProcessStartInfo info = new ProcessStartInfo("dotnet");
 		info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
@@ -17,6 +19,13 @@ public class HostRun
 			info.ArgumentList.Add(scene);
 		}
 		info.Environment["ALRATOR_DATA_PATH"] = DataPath;
+		if (environment != null)
+		{
+			foreach (KeyValuePair<string, string> setting in environment)
+			{
+				info.Environment[setting.Key] = setting.Value;
+			}
+		}
 		info.RedirectStandardInput = true;
 		info.RedirectStandardOutput = true;
 		info.RedirectStandardError = true;
