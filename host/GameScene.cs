@@ -113,7 +113,7 @@ public static class GameScene
 		win.HighScoreLabel = Build.Text("HighScoreLabel", win.transform, "");
 		win.Stars = Stars(win.transform, "WinStar");
 		win.FbFriends = Build.Object("FbFriends", win.transform);
-		win.FbFriendsRankin = new UIFbFriendScore[0];
+		win.FbFriendsRankin = MapScene.FriendRows(win.FbFriends.transform);
 		win.FbConnect = Build.Button("FacebookButton", win.transform, win.OnFacebookClick).gameObject;
 		win.FbShare = Build.Button("ShareButton", win.transform, win.PostOnFB).gameObject;
 		win.ShopNotification = Build.Object("ShopBadge", win.transform);

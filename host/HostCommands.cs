@@ -57,7 +57,15 @@ public static class HostCommands
 		IPointerClickHandler[] handlers = target.GetComponents<IPointerClickHandler>();
 		foreach (IPointerClickHandler handler in handlers)
 		{
-			handler.OnPointerClick(new PointerEventData(null));
+			// As in Unity, an exception in a UI event is logged and the player goes on.
+			try
+			{
+				handler.OnPointerClick(new PointerEventData(null));
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
 		}
 		if (handlers.Length == 0)
 		{

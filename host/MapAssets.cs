@@ -29,6 +29,7 @@ public static class MapAssets
 		{
 			UIMapFbFriend marker = Build.UI("FbFriendMarker", null).AddComponent<UIMapFbFriend>();
 			marker.ProfilePic = Build.UI("ProfilePic", marker.transform).AddComponent<RawImage>();
+			Build.Text("FbFriend", marker.transform, "friend");
 			return marker;
 		});
 	}

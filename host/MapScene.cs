@@ -143,17 +143,23 @@ public static class MapScene
 		selector.FbConnect = Build.UI("FbConnect", selector.transform);
 		MapScenes.Button("SelectorFacebookButton", selector.FbConnect.transform, selector.OnFacebookClick);
 		selector.FbFriends = Build.UI("FbFriends", selector.transform);
-		selector.FbFriendsRankin = new UIFbFriendScore[3];
-		for (int i = 0; i < 3; i++)
-		{
-			UIFbFriendScore row = Build.UI("Friend" + (i + 1), selector.FbFriends.transform).AddComponent<UIFbFriendScore>();
-			row.ProfilePic = Build.UI("ProfilePic", row.transform).AddComponent<RawImage>();
-			row.ScoreLabel = Build.Text("Score", row.transform, "");
-			selector.FbFriendsRankin[i] = row;
-		}
+		selector.FbFriendsRankin = FriendRows(selector.FbFriends.transform);
 
 		MapScenes.Button("StartButton", selector.transform, selector.OnStartLevel);
 		MapScenes.Button("SelectorCloseButton", selector.transform, delegate { selector.OnOptionClick(-1); });
 		return selector;
+	}
+
+	// The friends' ranking rows of the selector and the win popup.
+	public static UIFbFriendScore[] FriendRows(Transform parent)
+	{
+		UIFbFriendScore[] rows = new UIFbFriendScore[3];
+		for (int i = 0; i < 3; i++)
+		{
+			rows[i] = Build.UI("Friend" + (i + 1), parent).AddComponent<UIFbFriendScore>();
+			rows[i].ProfilePic = Build.UI("ProfilePic", rows[i].transform).AddComponent<RawImage>();
+			rows[i].ScoreLabel = Build.Text("Score", rows[i].transform, "");
+		}
+		return rows;
 	}
 }

@@ -24,7 +24,7 @@ public static class SystemManagerPrefab
 			{
 				Achievement("costume_1", AchievementManager.Counter.CostumesUnlocked, 1),
 				Achievement("powerup_1", AchievementManager.Counter.PowerUpsUnlocked, 1),
-				Achievement("levels_5", AchievementManager.Counter.LevelsCompleted, 5),
+				Achievement("levels_3", AchievementManager.Counter.LevelsCompleted, 3),
 				Achievement("headstart_1", AchievementManager.Counter.HeadStartsUsed, 1),
 				Achievement("magnet_100", AchievementManager.Counter.MagnetCoinHits, 100)
 			};

@@ -340,7 +340,7 @@ public class TrackCreator : OptimizedGameObject
 		previousTrackSegment = trackSegment;
 
 		//positions the track segment
-		cachedTransform.parent = cachedTransform;
+		segment.parent = cachedTransform;
 		trackSegment.cachedTransform.position = currentEndPos;
 		trackSegment.cachedTransform.rotation = currentEndRot;
 		// Position takes the absolute world connection, but rotation multiplies the connection
