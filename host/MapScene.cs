@@ -48,6 +48,19 @@ public static class MapScene
 		view.ConfirmResetView = reset;
 		view.ConfigView = config;
 		view.LevelSelectorView = map.LevelSelectorView = selector;
+		Decorations(canvas.transform);
+	}
+
+	// The season decorations, hidden until the costume of their season is chosen.
+	static void Decorations(Transform parent)
+	{
+		foreach (SeasonUIType type in new SeasonUIType[] { SeasonUIType.Hallowen, SeasonUIType.Valentine })
+		{
+			SeasonUI decoration = Build.UI(type + "Decoration", parent).AddComponent<SeasonUI>();
+			decoration.Type = type;
+			Build.Text("Season", decoration.transform, type.ToString());
+			decoration.gameObject.SetActive(false);
+		}
 	}
 
 	static void Level(Transform map, int number, object[] data)
@@ -70,6 +83,7 @@ public static class MapScene
 		level.CurrentLevelParticles = Build.Object("CurrentLevelParticles", level.transform);
 		level.FbFriendsParent = (RectTransform)Build.UI("FbFriends", level.transform).transform;
 		level.MapFbFriendPrefab = MapAssets.FbFriendMarker;
+		Decorations(level.transform);
 
 		// The marker the player taps: a view on a child of the level (it hands the click to its parent's MapLevel).
 		UIMapLevelView marker = Build.View<UIMapLevelView>("Level" + number, level.transform, true);

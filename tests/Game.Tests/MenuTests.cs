@@ -54,4 +54,18 @@ public class MenuTests
 		Assert.DoesNotContain("LevelName", screens[1]);
 		Assert.False((bool)MapTests.Progress(host.DataPath)["ShieldUnlock"]);
 	}
+
+	// The season decorations of the map and its levels follow the chosen costume (car 4: Halloween, 5: Valentine).
+	[Fact]
+	public void TheChosenCostumesSeasonDecoratesTheMap()
+	{
+		foreach (string season in new string[] { "4 Hallowen", "5 Valentine" })
+		{
+			HostRun host = new HostRun();
+			MapTests.SaveProgress(host.DataPath, "{\"lastSelectedCar\":" + season.Split(' ')[0] + "}");
+			string map = MapTests.Screens(host.Run("click MapButton;wait 1;screen"))[1];
+			Assert.Equal(5, map.Split("Season: " + season.Split(' ')[1]).Length - 1);
+			Assert.DoesNotContain("Season: " + (season[0] == '4' ? "Valentine" : "Hallowen"), map);
+		}
+	}
 }

@@ -89,8 +89,10 @@ public class RaceTests
 	public void AGameOverWithNoMissionDoneShowsTheFailPopupAndTheHudRestartsOrOpensTheShop()
 	{
 		HostRun host = new HostRun();
-		// Backspace is the game's own key for ending a run.
-		string[] screens = MapTests.Screens(host.Run(ToLevel1 + "key Backspace;wait 3;screen;click ResetButton;wait 3;screen;click ShopButton;wait 2;screen"));
+		// L starts the floating power-up and Backspace ends the run: keys the game reads.
+		string output = host.Run(ToLevel1 + "key L;key Backspace;wait 3;screen;click ResetButton;wait 3;screen;click ShopButton;wait 2;screen");
+		string[] screens = MapTests.Screens(output);
+		Assert.Contains("Analytics: PowerUp_Used {powerUp=FloatingAlrator}", output);
 		Assert.Contains("FailTitle: Try again!", screens[1]);
 		Assert.DoesNotContain("WinTitle", screens[1]);
 		Assert.Equal(Number(screens[1], "ScoreText"), Number(screens[1], "ScoreLabel"));
