@@ -1,5 +1,6 @@
-// The "Game" scene: the race. Chase camera (it loads the runner), environments, pools, the track creator with its
-// spawner, the tutorial, and the "UI" canvas with the HUD and its popups (pause, exit prompt, power-up timer,
+// The "Game" scene: the race. Chase camera (it loads the runner), environments (and the rival battle's overlay),
+// pools, the track creator with its spawner and tunnel pieces, the tutorial, the fog wiper (an NGUI camera, hidden
+// until its fog starts), and the "UI" canvas with the HUD and its popups (pause, exit prompt, power-up timer,
 // objective notice, win and fail).
 using UnityEngine;
 using UnityEngine.UI;
@@ -32,13 +33,20 @@ public static class GameScene
 			environment.name = RaceAssets.Environments[i];
 			environment.skyboxMaterial = skyboxes[i];
 			environment.objects = new GameObject[] { Build.Object(environment.name + " Props", environments.transform) };
+			environment.musicName = i == (int)MapEnvironments.Beach ? "DrAlrator_Musica_Playa" : "DrAlrator_Musica_Normal_Draft1";
 			environments.environments[i] = environment;
 		}
+		// The battle's overlay: red light and the racer's music until the rival escapes.
+		environments.REVEnvironment = new EnvironmentManager.Environment();
+		environments.REVEnvironment.name = "REV";
+		environments.REVEnvironment.ambientLightColor = environments.REVEnvironment.fogColor = new Color(0.8f, 0.2f, 0.2f);
+		environments.REVEnvironment.musicName = "DrAlrator_Musica_Corredor";
+		environments.REVEnvironment.objects = new GameObject[0];
 
 		Build.Add<PoolManager>("PoolManager", null);
 		TrackCreator track = Build.Add<TrackCreator>("TrackCreator", null);
 		track.environments = RaceAssets.Environments;
-		track.tunnelSegments = new System.Collections.Generic.List<GameObject>();
+		track.tunnelSegments = RaceAssets.TunnelSegments;
 		track.segmentSpawner = track.gameObject.AddComponent<TrackSegmentSpawner>();
 		track.segmentSpawner.tutorialSegments = RaceAssets.TutorialSpawners;
 		Set(track, "skyboxReference", skybox);
@@ -46,10 +54,31 @@ public static class GameScene
 		// Its inspector value: no step done yet (the enum's first value, Introduction, would start none).
 		Build.Add<TutorialLogic>("TutorialLogic", null).lastTutorialStep = TutorialLogic.TutorialStep.None;
 
+		Fog();
 		Build.EventSystem();
 		Canvas canvas = Build.Canvas("UI", null);
 		Hud(canvas.transform);
 		Tutorial(canvas.transform);
+	}
+
+	// The fog wiper: a camera whose UICamera gives it the touch, the fog its particles hold (a grid 10 m apart over
+	// what its particle camera sees: 50 m ahead, 50 x 100 m) and the hand that shows where to wipe.
+	static void Fog()
+	{
+		GameObject go = Build.Object("FogWiper", null);
+		go.SetActive(false);
+		go.AddComponent<Camera>().orthographic = true;
+		go.AddComponent<UICamera>();
+		FogWiper wiper = go.AddComponent<FogWiper>();
+		ParticleSystem fog = Build.Add<ParticleSystem>("Fog", go.transform);
+		ParticleSystem.Particle[] particles = new ParticleSystem.Particle[45];
+		for (int i = 0; i < particles.Length; i++)
+		{
+			particles[i].position = new Vector3(i % 5 * 10 - 20, i / 5 * 10 - 40, 50);
+			particles[i].color = Color.white;
+		}
+		fog.SetParticles(particles, particles.Length);
+		wiper.eraseHandUIWidget = Build.Add<UISprite>("EraseHand", Build.Add<UIPanel>("HandPanel", go.transform).transform);
 	}
 
 	// TrackCreator keeps these two as [SerializeField] privates, set as the inspector would.

@@ -1,6 +1,7 @@
 // The Resources the race loads: "Game Settings", the runner "Characters/<costume>" (also under "Cars/"), the
-// "Effects/…" it attaches, "Tracks/<environment>" with their segment prefabs and "Spawners/<environment>" (difficulty
-// levels "Level N-…" from 0), plus the level-1 tutorial spawners the Game scene's spawner holds.
+// "Effects/…" it attaches, "Tracks/<environment>" with their segment prefabs (the bonus, stunt and rival stretches
+// too) and "Spawners/<environment>" (difficulty levels "Level N-…" from 0), plus the level-1 tutorial spawners and
+// the shared tunnel pieces the Game scene's track creator holds.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,6 +11,7 @@ public static class RaceAssets
 	public static readonly string[] Environments = { "02 City Track", "03 Beach" };
 
 	public static TrackSegmentSpawnerData[] TutorialSpawners;
+	public static List<GameObject> TunnelSegments;
 
 	public static void Register()
 	{
@@ -31,6 +33,11 @@ public static class RaceAssets
 			foreach (string environment in Environments)
 			{
 				UnityPlayer.RegisterAsset("Tracks/" + environment, Track(environment));
+			}
+			TunnelSegments = new List<GameObject> { Bonus("Tunnel 40", 40, null, 0), Bonus("Tunnel 45", 45, null, 0), Bonus("Tunnel 50", 50, null, 0) };
+			foreach (GameObject tunnel in TunnelSegments)
+			{
+				tunnel.GetComponent<PoolManaged>().poolName = "SharedTrackSegments";
 			}
 			return controller;
 		});
@@ -142,12 +149,48 @@ public static class RaceAssets
 		track.regularCurveTrackSegmentPrefabs = new List<GameObject> { Curve("Curve Left", -1), Curve("Curve Right", 1) };
 		track.splitTrackSegmentPrefabs = new List<GameObject> { Split("Split") };
 		track.garageTrackSegmentPrefabs = new List<GameObject>();
-		track.stuntTrackSegmentPrefabs = new List<GameObject>();
+		// The speed-strip bonus: two strips, then the stunt ramp (laid third, so the runner reaches it on its own).
+		GameObject ramp = Stunt("Stunt Ramp");
+		track.speedStripsSegmentPrefabs = new List<GameObject> { Bonus("Speed Strips 40", 40, null, 0), Bonus("Speed Strips 45", 45, null, 0), ramp };
+		track.stuntTrackSegmentPrefabs = new List<GameObject> { ramp };
 		track.orangeTrackSegmentPrefabs = new List<GameObject>();
-		track.tunnelSegmentPrefabs = new List<GameObject>();
-		track.speedStripsSegmentPrefabs = new List<GameObject>();
-		track.REVSegmentPrefabs = new List<GameObject>();
+		// The tunnel's entrance holds the rival that runs the tunnel bonus; the battle's first piece holds the battle car.
+		track.tunnelSegmentPrefabs = new List<GameObject> { Bonus("Tunnel Entrance", 50, RacePrefabs.REVTunnelCar, 30) };
+		track.REVSegmentPrefabs = new List<GameObject> { Bonus("REV Start", 50, RacePrefabs.REVCar, 2), Bonus("REV Road 40", 40, null, 0), Bonus("REV Road 45", 45, null, 0), Bonus("REV Road 50", 50, null, 0) };
 		return track;
+	}
+
+	// A straight the level's spawners leave empty; given a car, its own fixed spawner places it `at` metres in.
+	static GameObject Bonus(string name, float length, GameObject car, float at)
+	{
+		GameObject go = Straight(name, length);
+		go.GetComponent<TrackSegment>().enableSpawn = false;
+		if (car != null)
+		{
+			TrackSegmentSpawnerData data = Spawner(car.name, Lane(car, ELane.Center, at, 1, 0));
+			data.mirror = false;
+			go.AddComponent<FixedTrackSegmentSpawner>().fixedSpawners = new TrackSegmentSpawnerData[] { data };
+		}
+		return go;
+	}
+
+	// A ramp whose middle 40% is the stunt; the segment gives the game camera to the stunt shot for that stretch.
+	static GameObject Stunt(string name)
+	{
+		GameObject go = Bonus(name, 50, null, 0);
+		TrackSegmentStunt stunt = go.AddComponent<TrackSegmentStunt>();
+		stunt.stuntStartAlpha = 0.3f;
+		stunt.stuntLength = 0.4f;
+		stunt.stuntCamera = new CameraPlacementData();
+		stunt.stuntCamera.camera = Build.Add<Camera>("Stunt Camera", go.transform);
+		stunt.stuntCamera.transitionDuration = 0.5f;
+		CameraPlacementData shot = new CameraPlacementData();
+		shot.camera = stunt.stuntCamera.camera;
+		shot.triggerAlpha = 0.3f;
+		shot.triggerLength = 0.4f;
+		shot.transitionDuration = 0.5f;
+		go.GetComponent<TrackSegment>().cameraPlacements.Add(shot);
+		return go;
 	}
 
 	static GameObject Straight(string name, float length)

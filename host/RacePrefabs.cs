@@ -1,13 +1,13 @@
 // Resources "Prefabs": the pooled objects of the race — coins, obstacles, traffic, power-up pickups, props, the
-// tutorial trigger and the effects spawned by name. Boxes are sized against the runner's (0.5 x 0.8 x 0.6, on its
-// stunt transform): low obstacles are cleared by a jump, high ones by a slide.
+// tutorial trigger, the rival (REV) cars with what they drop and the effects spawned by name. Boxes are sized against
+// the runner's (0.5 x 0.8 x 0.6, on its stunt transform): low obstacles are cleared by a jump, high ones by a slide.
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class RacePrefabs
 {
 	public static GameObject Coin, BigCoin, Valla, VallaAlta, Tacos, MayanCalendar, BeachSign, Jetta, Vocho, Pesero;
-	public static GameObject Item, Fireworks, TutorialTrigger;
+	public static GameObject Item, Fireworks, TutorialTrigger, REVCar, REVTunnelCar;
 
 	public static void Register()
 	{
@@ -57,10 +57,28 @@ public static class RacePrefabs
 				Particles(effect, false);
 				effect.AddComponent<AutoDespawnShuriken>();
 			}
-			foreach (string name in new string[] { "REV Spikes", "REV Barricade", "REV Barrel", "REV Boxes", "REV Obstacle Drop", "Rev Car Trails" })
-			{
-				Pooled(name, "REV", 1);
-			}
+			// What the battle car drops: breakable groups the runner crashes into (the barrel by its own tag).
+			Obstacle("REV Spikes", "REV", "pinchos", new Vector3(0, 0.1f, 0), new Vector3(1, 0.2f, 0.5f)).AddComponent<REVCarObstacle>();
+			Obstacle("REV Barricade", "REV", "barricada", new Vector3(0, 0.5f, 0), new Vector3(1, 1, 0.3f)).AddComponent<REVCarObstacle>();
+			Obstacle("REV Boxes", "REV", "cajas", new Vector3(0, 0.4f, 0), new Vector3(1, 0.8f, 0.8f)).AddComponent<REVCarObstacle>();
+			GameObject barrel = Obstacle("REV Barrel", "REV", "barril", new Vector3(0, 0.5f, 0), new Vector3(0.8f, 1, 0.8f));
+			barrel.tag = "Barrel";
+			barrel.AddComponent<REVCarObstacle>();
+			GameObject drop = Pooled("REV Obstacle Drop", "REV", 4);
+			Particles(drop, false);
+			drop.AddComponent<AutoDespawnShuriken>();
+			GameObject trails = Pooled("Rev Car Trails", "REV", 2);
+			trails.AddComponent<RevCarTrails>();
+			Particles(Build.Object("Smoke", trails.transform), true);
+
+			REVCar = Rival("REV Car");
+			REVCarBattleDriver battle = REVCar.AddComponent<REVCarBattleDriver>();
+			battle.revCamera = new CameraPlacementData();
+			battle.revCamera.camera = Build.Add<Camera>("REV Camera", REVCar.transform);
+			battle.tirePareticles = new ParticleSystem[] { Particles(Build.Object("Tire Smoke", REVCar.transform), true) };
+			battle.primaryTrailPaticles = Particles(Build.Object("Trail", REVCar.transform), true);
+			REVTunnelCar = Rival("REV Tunnel Car");
+			REVTunnelCar.AddComponent<REVCarTunnelDriver>();
 			return Coin;
 		});
 	}
@@ -109,7 +127,12 @@ public static class RacePrefabs
 	// A breakable group: its box on the root; the piece thrown on a hit is its first child.
 	static GameObject Obstacle(string name, string piece, Vector3 center, Vector3 size)
 	{
-		GameObject go = Pooled(name, "Obstacles", 6);
+		return Obstacle(name, "Obstacles", piece, center, size);
+	}
+
+	static GameObject Obstacle(string name, string pool, string piece, Vector3 center, Vector3 size)
+	{
+		GameObject go = Pooled(name, pool, 6);
 		go.tag = "PhysicsGroup";
 		Box(go, center, size);
 		go.AddComponent<PhysicsGroup>();
@@ -144,6 +167,18 @@ public static class RacePrefabs
 		NPCCarDriver driver = Build.Add<NPCCarDriver>("Driver", go.transform);
 		driver.car = car;
 		driver.flareLights = new GameObject[] { Build.Object("Lights", driver.transform) };
+		return go;
+	}
+
+	// A rival car placed by a segment's spawner (its tracker hands it the place); its driver is added after.
+	static GameObject Rival(string name)
+	{
+		GameObject go = Pooled(name, "REV", 1);
+		go.tag = "REVCar";
+		go.AddComponent<TrackLocationTracker>();
+		REVCar car = go.AddComponent<REVCar>();
+		Rig(car, go.transform);
+		car.anim = car.bodyRootTransform.gameObject.AddComponent<Animator>();
 		return go;
 	}
 

@@ -517,6 +517,8 @@ public class Car : BaseCar
 				{
 					AlratorCamera.shakeWeight = 2f;
 				}
+				// The landing ends the stunt.
+				base.SetState("Drive", 0f);
 			}
 		}
 		// The orientation is sampled 5% further along the track so the body turns into curves

@@ -51,8 +51,8 @@ public class Track : ScriptableObject
 
         for (int i = 0; i < startTrackSegmentPrefabs.Count; i++)
         {
-            // One instance is preallocated per start, garage, split and speed-strip prefab, and
-            // two per regular straight and curve prefab. Stunt, orange, tunnel and REV prefabs get
+            // One instance is preallocated per start, garage, split, speed-strip, tunnel and REV
+            // prefab, and two per regular straight and curve prefab. Stunt and orange prefabs get
             // none here.
             PoolManager.Pools["TrackSegments"].AllocateInstancesForPrefab(startTrackSegmentPrefabs[i], 1);
         }
@@ -82,9 +82,14 @@ public class Track : ScriptableObject
             PoolManager.Pools["TrackSegments"].AllocateInstancesForPrefab(speedStripsSegmentPrefabs[i], 1);
         }
 
-        for (int i = 0; i < speedStripsSegmentPrefabs.Count; i++)
+        for (int i = 0; i < tunnelSegmentPrefabs.Count; i++)
         {
-            PoolManager.Pools["TrackSegments"].AllocateInstancesForPrefab(speedStripsSegmentPrefabs[i], 1);
+            PoolManager.Pools["TrackSegments"].AllocateInstancesForPrefab(tunnelSegmentPrefabs[i], 1);
+        }
+
+        for (int i = 0; i < REVSegmentPrefabs.Count; i++)
+        {
+            PoolManager.Pools["TrackSegments"].AllocateInstancesForPrefab(REVSegmentPrefabs[i], 1);
         }
     }
 

@@ -70,6 +70,13 @@ public class TrackSegment : OptimizedGameObject
 			cameraPlacements[i].consumed = false;
 			cameraPlacements[i].released = false;
 		}
+		// A segment's own fixed content (the rivals of the bonus stretches) is spawned with it; its lanes start
+		// after a wait, by which time TrackCreator has placed the segment.
+		FixedTrackSegmentSpawner fixedSpawner = GetComponent<FixedTrackSegmentSpawner>();
+		if (fixedSpawner != null)
+		{
+			fixedSpawner.SpawnOnTrackSegment(this);
+		}
 	}
 
 	/// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: ParticleSystem (holds its play state; simulates no particles).
+// Stand-in for the Unity engine: ParticleSystem (holds its play state and the particles set on it; simulates none).
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
@@ -32,8 +32,19 @@ namespace UnityEngine
 
 		public void Emit(int count) { }
 
-		public int GetParticles(Particle[] particles) { return 0; }
+		Particle[] m_Particles = new Particle[0];
 
-		public void SetParticles(Particle[] particles, int size) { }
+		public int GetParticles(Particle[] particles)
+		{
+			int count = System.Math.Min(particles.Length, m_Particles.Length);
+			System.Array.Copy(m_Particles, particles, count);
+			return count;
+		}
+
+		public void SetParticles(Particle[] particles, int size)
+		{
+			m_Particles = new Particle[size];
+			System.Array.Copy(particles, m_Particles, size);
+		}
 	}
 }
