@@ -32,6 +32,24 @@ public class RaceModeTests
 		Assert.True(car.boost.value < 0.1f);
 	}
 
+	// The chase camera keeps close behind the runner as it goes; the level's environment sets the light and music.
+	[Fact]
+	public void TheChaseCameraFollowsTheRunnerInItsEnvironmentsLightAndMusic()
+	{
+		Car car = Race(1, Done);
+		Transform camera = GameManager.gameCamera.transform;
+		Vector3 start = car.cachedTransform.position;
+		Play("wait 4");
+		Vector3 runner = car.cachedTransform.position;
+		Assert.True(Vector3.Distance(start, runner) > 30);
+		Assert.InRange(Vector3.Distance(camera.position, runner), 2f, 15f);
+		Assert.True(camera.InverseTransformPoint(runner).z > 0);
+		Color ambient = RenderSettings.ambientLight;
+		Assert.Equal(3f, ambient.r + ambient.g + ambient.b, 2);
+		Assert.Equal(0.5f, GameObject.Find("Directional Light").GetComponent<Light>().intensity, 3);
+		Assert.Equal("DrAlrator_Musica_Normal_Draft1", AudioManager.PlayedMusicName());
+	}
+
 	[Fact]
 	public void CrashModeSmashesTheParkedCarInsteadOfCrashingThenRaisesTheCrashMeterStep()
 	{
