@@ -476,6 +476,7 @@ namespace UnityEngine
 			Resources.Reset();
 			Input.Reset();
 			Time.Reset();
+			Random.seed = Random.StartSeed;
 		}
 	}
 }

@@ -6,7 +6,8 @@ namespace UnityEngine
 	public static class Random
 	{
 		// A fixed start, so that runs repeat exactly (Unity seeds from the clock).
-		static int s_Seed = 12345;
+		internal const int StartSeed = 12345;
+		static int s_Seed = StartSeed;
 		static System.Random s_Rng = new System.Random(s_Seed);
 
 		public static int seed
