@@ -33,7 +33,7 @@ public class OnlineTests
 	// Luis's game has posted his progress; Ana logs in on the map: Luis shows on his level, with his score in the
 	// level's ranking; logging out in the settings takes the markers away.
 	[Fact]
-	public void MapLoginShowsFriendsOnTheirLevelsUntilLogout()
+	public async System.Threading.Tasks.Task MapLoginShowsFriendsOnTheirLevelsUntilLogout()
 	{
 		OnlineRuleTests.Fresh();
 		ScoreServer server = new ScoreServer();
@@ -44,7 +44,7 @@ public class OnlineTests
 			{
 				{ "user_id", OnlineRuleTests.Hash("10002") }, { "progress", "CurrentLevel=2,Level1=320,Level2=0,Level3=0,Level4=0" }
 			});
-			new HttpClient().PostAsync(server.PostUrl, form).Result.EnsureSuccessStatusCode();
+			(await new HttpClient().PostAsync(server.PostUrl, form)).EnsureSuccessStatusCode();
 			Managers(server);
 			Application.LoadLevel("GameMap");
 			Play("wait 1;click FacebookButton;wait 1");
