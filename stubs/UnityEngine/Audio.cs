@@ -42,12 +42,14 @@ namespace UnityEngine
 
 		bool m_Playing;
 		float m_StartTime;
+		float m_OneShotEnd;
 
-		// A clip plays in real time: a non-looping one ends after its length (scaled by pitch).
+		// A clip plays in real time: a non-looping one ends after its length (scaled by pitch); one-shots count too.
 		public bool isPlaying
 		{
 			get
 			{
+				if (Time.realtimeSinceStartup < m_OneShotEnd) return true;
 				if (!m_Playing || clip == null) return false;
 				if (loop) return true;
 				float p = pitch != 0f ? System.Math.Abs(pitch) : 1f;
@@ -64,8 +66,11 @@ namespace UnityEngine
 		public void Stop() { m_Playing = false; }
 		public void Pause() { m_Playing = false; }
 
-		// A one-shot does not change what the source itself is playing.
-		public void PlayOneShot(AudioClip clip) { }
+		// A one-shot does not change the source's clip; the source plays until it ends.
+		public void PlayOneShot(AudioClip clip)
+		{
+			m_OneShotEnd = System.Math.Max(m_OneShotEnd, Time.realtimeSinceStartup + clip.length);
+		}
 
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 	}

@@ -189,6 +189,29 @@ public class MapRuleTests
 		}
 	}
 
+	// The menus' buttons click with the game's button sound through a canvas's AudioSource; with the sound turned
+	// off in the settings they stay silent.
+	[Fact]
+	public void MenuButtonsClickWithTheButtonSoundUnlessSoundIsOff()
+	{
+		Fresh();
+		GameHost.Register(new ScoreServer());
+		UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("GameManager")));
+		Application.LoadLevel("GameMap");
+		UnityPlayer.Run(1);
+		Func<bool> clicking = delegate
+		{
+			return Array.Exists(UnityEngine.Object.FindObjectsOfType<Canvas>(), delegate (Canvas c) { return c.GetComponent<AudioSource>().isPlaying; });
+		};
+		Assert.False(clicking());
+		HostCommands.Click("ConfigButton");
+		Assert.True(clicking());
+		HostCommands.Click("SoundToggle");
+		UnityPlayer.Run(2);
+		HostCommands.Click("ConfigCloseButton");
+		Assert.False(clicking());
+	}
+
 	static GameObject Fresh()
 	{
 		UnityPlayer.Reset();
