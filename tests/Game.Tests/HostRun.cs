@@ -39,4 +39,21 @@ public class HostRun
 			return output + error.Result;
 		}
 	}
+
+	// In this process: the host's scenes and assets registered and the persistent managers up, as the first
+	// scene's ManagersInitializator brings them.
+	public static void Boot(ScoreServer server)
+	{
+		GameHost.Register(server);
+		UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("GameManager")));
+	}
+
+	// In this process: typed commands, separated by ';'.
+	public static void Play(string commands)
+	{
+		foreach (string command in commands.Split(';'))
+		{
+			HostCommands.Run(command);
+		}
+	}
 }

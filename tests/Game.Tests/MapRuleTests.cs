@@ -195,8 +195,7 @@ public class MapRuleTests
 	public void MenuButtonsClickWithTheButtonSoundUnlessSoundIsOff()
 	{
 		Fresh();
-		GameHost.Register(new ScoreServer());
-		UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("GameManager")));
+		HostRun.Boot(new ScoreServer());
 		Application.LoadLevel("GameMap");
 		UnityPlayer.Run(1);
 		Func<bool> clicking = delegate

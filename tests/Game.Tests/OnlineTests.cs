@@ -47,13 +47,13 @@ public class OnlineTests
 			(await new HttpClient().PostAsync(server.PostUrl, form)).EnsureSuccessStatusCode();
 			Managers(server);
 			Application.LoadLevel("GameMap");
-			Play("wait 1;click FacebookButton;wait 1");
+			HostRun.Play("wait 1;click FacebookButton;wait 1");
 			UIMapFbFriend[] markers = UnityEngine.Object.FindObjectsOfType<UIMapFbFriend>();
 			Assert.Single(markers);
 			Assert.Equal(2, markers[0].GetComponentInParent<MapLevel>().Level);
-			Play("click Level1;wait 1");
+			HostRun.Play("click Level1;wait 1");
 			Assert.Contains("Score: 320", HostCommands.Screen());
-			Play("click SelectorCloseButton;wait 1;click ConfigButton;wait 1;click ConfigFacebookButton;wait 1");
+			HostRun.Play("click SelectorCloseButton;wait 1;click ConfigButton;wait 1;click ConfigFacebookButton;wait 1");
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType<UIMapFbFriend>());
 		}
 		finally
@@ -224,14 +224,8 @@ public class OnlineTests
 	// The host's registration, and the persistent managers as the first scene's initializer makes them.
 	static void Managers(ScoreServer server)
 	{
-		GameHost.Register(server);
-		UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("GameManager")));
+		HostRun.Boot(server);
 		UnityPlayer.Frame();
-	}
-
-	static void Play(string commands)
-	{
-		foreach (string command in commands.Split(';')) HostCommands.Run(command);
 	}
 
 	static int Number(string screen, string label)

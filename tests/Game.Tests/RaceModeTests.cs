@@ -22,7 +22,7 @@ public class RaceModeTests
 	public void HeadStartBoostsTheRunnerThroughWhatItMeetsIsCountedAndEndsInDrive()
 	{
 		Car car = Race(1, Done);
-		Play("key H;wait 1");
+		HostRun.Play("key H;wait 1");
 		Assert.Equal("HeadStart", car.currentState.name);
 		Assert.True(car.boost.value > 0.9f && car.blinking > 0);
 		Assert.Equal(1, (int)MapTests.Progress(data)["headStartsUsed"]);
@@ -39,7 +39,7 @@ public class RaceModeTests
 		Car car = Race(1, Done);
 		Transform camera = GameManager.gameCamera.transform;
 		Vector3 start = car.cachedTransform.position;
-		Play("wait 4");
+		HostRun.Play("wait 4");
 		Vector3 runner = car.cachedTransform.position;
 		Assert.True(Vector3.Distance(start, runner) > 30);
 		Assert.InRange(Vector3.Distance(camera.position, runner), 2f, 15f);
@@ -54,7 +54,7 @@ public class RaceModeTests
 	public void CrashModeSmashesTheParkedCarInsteadOfCrashingThenRaisesTheCrashMeterStep()
 	{
 		Car car = Race(1, null);
-		Play(Tutorial + ";key C;wait 0.5");
+		HostRun.Play(Tutorial + ";key C;wait 0.5");
 		Assert.True(car.crashMode);
 		Assert.Equal(Vector3.one * 2, car.stuntTransform.localScale);
 		Assert.True(Until(delegate { return Array.Exists(UnityEngine.Object.FindObjectsOfType<NPCCarDriver>(), delegate (NPCCarDriver d) { return d.crashed; }); }, 6));
@@ -69,7 +69,7 @@ public class RaceModeTests
 	public void ReviveAfterACrashPutsTheRunnerBackInDriveAndBlinking()
 	{
 		Car car = Race(1, null);
-		Play(Tutorial);
+		HostRun.Play(Tutorial);
 		Assert.True(Until(delegate { return car.currentState.name == "Crash"; }, 10));
 		Assert.False(GameManager.IsPlaying());
 		GameManager.Instance.Revive();
@@ -87,12 +87,12 @@ public class RaceModeTests
 		Race(1, null);
 		GameManager.SetTimeAttackMode(true);
 		GameManager.RemainingTime = 60;
-		Play("wait 30");
+		HostRun.Play("wait 30");
 		Assert.Equal(30, GameManager.RemainingTime, 1);
 		Assert.True(GameManager.IsPlaying());
-		Play("wait 30.1");
+		HostRun.Play("wait 30.1");
 		Assert.False(GameManager.IsPlaying());
-		Play("wait 2");
+		HostRun.Play("wait 2");
 		Assert.Contains("FailTitle", HostCommands.Screen());
 	}
 
@@ -169,7 +169,7 @@ public class RaceModeTests
 		Vector3 end = saved[saved.Count - 1].connectionWorldPosition;
 		track.StartSpeedStripsMinigameAssembly();
 		List<TrackSegment> bonus = new List<TrackSegment>(track.trackSegments);
-		Play("wait 1");
+		HostRun.Play("wait 1");
 		track.RestorePreviousTrack();
 		Assert.DoesNotContain(bonus, delegate (TrackSegment s) { return s.gameObject.activeSelf; });
 		Assert.True(Until(delegate { return !saved.Contains(track.trackSegments[track.trackSegments.Count - 1]); }, 10));
@@ -186,17 +186,17 @@ public class RaceModeTests
 		List<TrackSegment> segments = GameManager.trackCreator.trackSegments;
 		Assert.True(Until(delegate { return rival.currentState.name == "SpeedUp"; }, 20));
 		float start = Time.time;
-		Play("wait 3");
+		HostRun.Play("wait 3");
 		Assert.Equal(0.2f, RenderSettings.ambientLight.g, 2);
 		Assert.Equal("DrAlrator_Musica_Corredor", AudioManager.PlayedMusicName());
 		Assert.True(rival.revCar.speed >= 15);
 		Assert.True(Until(delegate { return rival.currentState.name == "Drive"; }, 15));
-		Play("wait 3");
+		HostRun.Play("wait 3");
 		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<REVCarObstacle>());
 		// The battle's 60 s count from when the rival has caught up, after the pan of its speed-up.
 		Assert.True(Until(delegate { return rival.currentState.name == "Escape"; }, 60));
 		Assert.InRange(Time.time - start, 60, 65);
-		Play("wait 2.5");
+		HostRun.Play("wait 2.5");
 		Assert.Equal(1f, RenderSettings.ambientLight.g, 2);
 		Assert.Equal("DrAlrator_Musica_Normal_Draft1", AudioManager.PlayedMusicName());
 		Assert.True(Until(delegate { return REVCarBattleDriver.current == null; }, 10));
@@ -228,7 +228,7 @@ public class RaceModeTests
 		Race(1, Done);
 		FogWiper wiper = UnityPlayer.SceneObjects().Find(delegate (GameObject go) { return go.name == "FogWiper"; }).GetComponent<FogWiper>();
 		wiper.StartFogFade();
-		Play("wait 1");
+		HostRun.Play("wait 1");
 		Assert.True(wiper.gameObject.activeSelf);
 		Assert.Equal(1f, wiper.eraseHandUIWidget.alpha, 2);
 		// The middle of the screen is the middle of what the particle camera sees: pressed there, let go, then the
@@ -239,7 +239,7 @@ public class RaceModeTests
 		UnityPlayer.Frame();
 		UICamera.Notify(wiper.gameObject, "OnPress", false);
 		Input.SetMousePosition(new Vector2(Screen.width * 0.9f, Screen.height * 0.1f));
-		Play("wait 0.5");
+		HostRun.Play("wait 0.5");
 		ParticleSystem.Particle[] fog = new ParticleSystem.Particle[100];
 		Assert.Equal(45, wiper.GetComponentInChildren<ParticleSystem>().GetParticles(fog));
 		for (int i = 0; i < 45; i++)
@@ -276,19 +276,10 @@ public class RaceModeTests
 		}
 		// The map's level data is kept in a static across scenes; a new process would read it from this folder.
 		typeof(MapManager).GetField("levelsData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<MapLevelData>());
-		GameHost.Register(new ScoreServer());
-		UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load("GameManager")));
+		HostRun.Boot(new ScoreServer());
 		Application.LoadLevel("GameMap");
-		Play("wait 1;click Level" + level + ";wait 1;click StartButton;wait 3");
+		HostRun.Play("wait 1;click Level" + level + ";wait 1;click StartButton;wait 3");
 		return GameManager.car;
-	}
-
-	static void Play(string commands)
-	{
-		foreach (string command in commands.Split(';'))
-		{
-			HostCommands.Run(command);
-		}
 	}
 
 	// Frames until done, for at most that many game seconds.
