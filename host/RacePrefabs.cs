@@ -48,7 +48,8 @@ public static class RacePrefabs
 
 			TutorialTrigger = Pooled("TutorialTrigger", "Triggers", 4);
 			TutorialTrigger.tag = "TutorialTrigger";
-			Box(TutorialTrigger, new Vector3(0, 0.5f, 0), new Vector3(4, 1, 0.3f));
+			// Tall enough for a floating runner (lifted 1.2 m).
+			Box(TutorialTrigger, new Vector3(0, 2, 0), new Vector3(4, 4, 0.3f));
 
 			Pooled("Pickup moneda", "Effects", 8).AddComponent<TimedDespawn>().delay = 0.5f;
 			foreach (string name in new string[] { "chocar Dr", "Destruccion Dr", "Debry", "Glass Debry" })

@@ -375,10 +375,11 @@ namespace UnityEngine
 			}
 		}
 
+		// Takes the behaviours enabled when the pass begins: one enabled during the pass is first called next frame.
 		static void UpdatePass(string name)
 		{
-			foreach (Component c in components.ToArray())
-				if (c.e_Started && c.e_OnEnabled && !c.e_Destroyed) Message(c, name);
+			foreach (Component c in components.FindAll(b => b.e_Started && b.e_OnEnabled && !b.e_Destroyed))
+				if (c.e_OnEnabled && !c.e_Destroyed) Message(c, name);
 		}
 
 		internal static void Frame()

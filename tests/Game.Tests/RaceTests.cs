@@ -51,11 +51,23 @@ public class RaceTests
 		Assert.True(Number(MapTests.Screens(next)[1], "ScoreText") > 20);
 	}
 
+	// Floating picked at the tutorial's item spot lifts the runner; it still meets the up and down steps.
+	[Fact]
+	public void AFloatingRunnerMeetsEveryTutorialStep()
+	{
+		HostRun host = new HostRun();
+		MapTests.SaveProgress(host.DataPath, "{\"FloatingAlratorUnlock\":true}");
+		string output = host.Run(ToLevel1 + Tutorial);
+		Assert.Contains("Analytics: PowerUp_Used {powerUp=FloatingAlrator}", output);
+		Assert.Equal(4, Regex.Matches(output, "hit tutorial trigger").Count);
+		Assert.True((bool)MapTests.Progress(host.DataPath)["tutorialDone"]);
+	}
+
 	[Fact]
 	public void ASwipeAvoidsTheParkedCarPauseFreezesTheRunAndEscapeLeavesIt()
 	{
 		string output = new HostRun().Run(ToLevel1 + Tutorial + "wait 1.3;swipe left;wait 1;click PauseButton;wait 2;screen;wait 1;screen;"
-			+ "click ResumeButton;wait 1;screen;key Escape;wait 1;screen;click ExitYes;wait 2;screen");
+			+ "click ResumeButton;wait 1;screen;key Escape;wait 1;click ExitNo;wait 0.5;key Escape;wait 0.5;screen;click ExitYes;wait 2;screen");
 		string[] screens = MapTests.Screens(output);
 		Assert.DoesNotContain("PlayerCollision", output);
 		int paused = Number(screens[1], "ScoreText");
