@@ -55,6 +55,13 @@ public static class HostCommands
 			return;
 		}
 		IPointerClickHandler[] handlers = target.GetComponents<IPointerClickHandler>();
+		// As Unity's input module, uGUI takes a tap only while an EventSystem is enabled (Loader turns it off while loading).
+		if (handlers.Length > 0 && !Array.Exists(UnityEngine.Object.FindObjectsOfType<EventSystem>(), system => system.isActiveAndEnabled))
+		{
+			Console.WriteLine("Tap on " + name + " not taken: no EventSystem enabled");
+			UnityPlayer.Frame();
+			return;
+		}
 		foreach (IPointerClickHandler handler in handlers)
 		{
 			// As in Unity, an exception in a UI event is logged and the player goes on.

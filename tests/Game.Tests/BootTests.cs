@@ -8,7 +8,9 @@ public class BootTests
 	[Fact]
 	public void TheFirstSceneBootsTheManagersAndTheSplashLeadsToTheMap()
 	{
-		string output = new HostRun().Run("screen;click MapButton;wait 1;key Escape");
+		string output = new HostRun().Run("screen;click MapButton;click MapButton;wait 1;key Escape");
+		// The Loader turns input off while it loads: the second tap is not taken.
+		Assert.Contains("Tap on MapButton not taken", output);
 		Assert.Contains("FB: app activated", output);
 		Assert.Contains("scene: Splash", output);
 		Assert.Contains("clickable: MapButton", output);
