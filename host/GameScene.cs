@@ -33,7 +33,8 @@ public static class GameScene
 			environment.name = RaceAssets.Environments[i];
 			environment.skyboxMaterial = skyboxes[i];
 			environment.objects = new GameObject[] { Build.Object(environment.name + " Props", environments.transform) };
-			environment.musicName = i == (int)MapEnvironments.Beach ? "DrAlrator_Musica_Playa" : "DrAlrator_Musica_Normal_Draft1";
+			// No music of its own (empty, as an inspector string): Car.Start picks the run's music by costume.
+			environment.musicName = "";
 			environments.environments[i] = environment;
 		}
 		// The battle's overlay: red light and the racer's music until the rival escapes.

@@ -32,7 +32,8 @@ public class RaceModeTests
 		Assert.True(car.boost.value < 0.1f);
 	}
 
-	// The chase camera keeps close behind the runner as it goes; the level's environment sets the light and music.
+	// The chase camera keeps close behind the runner as it goes; the level's environment sets the light, the plain
+	// costume off the beach plays the Normal music.
 	[Fact]
 	public void TheChaseCameraFollowsTheRunnerInItsEnvironmentsLightAndMusic()
 	{
@@ -48,6 +49,14 @@ public class RaceModeTests
 		Assert.Equal(3f, ambient.r + ambient.g + ambient.b, 2);
 		Assert.Equal(0.5f, GameObject.Find("Directional Light").GetComponent<Light>().intensity, 3);
 		Assert.Equal("DrAlrator_Musica_Normal_Draft1", AudioManager.PlayedMusicName());
+	}
+
+	// A costume's own music is kept after the track builds its environment.
+	[Fact]
+	public void AnEquippedCostumePlaysItsOwnMusic()
+	{
+		Race(1, "{\"tutorialDone\":true,\"lastSelectedCar\":1}");
+		Assert.Equal("DrAlrator_Musica_Bombero", AudioManager.PlayedMusicName());
 	}
 
 	[Fact]
@@ -198,7 +207,8 @@ public class RaceModeTests
 		Assert.InRange(Time.time - start, 60, 65);
 		HostRun.Play("wait 2.5");
 		Assert.Equal(1f, RenderSettings.ambientLight.g, 2);
-		Assert.Equal("DrAlrator_Musica_Normal_Draft1", AudioManager.PlayedMusicName());
+		// The level's environment names no music to go back to: the racer's music plays on.
+		Assert.Equal("DrAlrator_Musica_Corredor", AudioManager.PlayedMusicName());
 		Assert.True(Until(delegate { return REVCarBattleDriver.current == null; }, 10));
 		Assert.True(Until(delegate { return !segments[segments.Count - 1].name.StartsWith("REV"); }, 10));
 		Assert.True(GameManager.IsPlaying());
