@@ -52,8 +52,22 @@ namespace Facebook.Unity
 		// Grants what is asked only when the user file grants it; earlier grants of the session are kept.
 		static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
-			user = LoadUser();
-			List<object> allowed = (List<object>)user["permissions"];
+			Dictionary<string, object> loaded;
+			List<object> allowed;
+			string id;
+			try
+			{
+				loaded = LoadUser();
+				allowed = (List<object>)loaded["permissions"];
+				id = (string)loaded["id"];
+			}
+			catch (Exception e)
+			{
+				// A sign-in that can't be had answers with an error, as the SDK does; the user stays logged out.
+				if (callback != null) callback(Failure("Login failed: " + e.Message, 1));
+				return;
+			}
+			user = loaded;
 			List<string> granted = new List<string>();
 			if (AccessToken.CurrentAccessToken != null) granted.AddRange(AccessToken.CurrentAccessToken.Permissions);
 			foreach (string p in permissions ?? new string[0])
@@ -61,7 +75,6 @@ namespace Facebook.Unity
 				if (!allowed.Contains(p)) { if (!declined.Contains(p)) declined.Add(p); }
 				else if (!granted.Contains(p)) { granted.Add(p); declined.Remove(p); }
 			}
-			string id = (string)user["id"];
 			AccessToken token = new AccessToken(id, granted);
 			AccessToken.CurrentAccessToken = token;
 			Dictionary<string, object> raw = new Dictionary<string, object>();

@@ -63,6 +63,16 @@ public class OnlineTests
 		}
 	}
 
+	// A sign-in that can't be had (no user file) answers the game's callbacks with an error: it stays logged out.
+	[Fact]
+	public void AFailedSignInLeavesTheGameLoggedOut()
+	{
+		string output = new HostRun().Run("click MapButton;wait 1;click FacebookButton;wait 1;click ConfigButton;wait 0.5;click ConfigFacebookButton;screen",
+			null, new Dictionary<string, string> { { "FB_STANDIN_USER", Path.Combine(Path.GetTempPath(), "alrator-no-user.json") } });
+		Assert.DoesNotContain("Exception", output);
+		Assert.Contains("FbStatusText: CONECTAR", output);
+	}
+
 	// Ana, new to the game, logs in from the level's popup, wins level 1, shares the result and goes back to the map.
 	const string WinAndShare = "click MapButton;wait 1;click Level1;wait 1;click SelectorFacebookButton;wait 1;click StartButton;wait 3;"
 		+ "swipe right;wait 5;swipe left;wait 5;swipe up;wait 5;swipe down;wait 8;screen;click ShareButton;wait 1;screen;click BackButton;wait 2;screen";
