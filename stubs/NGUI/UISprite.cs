@@ -1,5 +1,4 @@
 // Stand-in for NGUI: UISprite, a widget drawing one sprite of an atlas.
 public class UISprite : UIWidget
 {
-	public string spriteName;
 }

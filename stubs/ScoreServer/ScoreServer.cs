@@ -7,7 +7,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using Newtonsoft.Json;
 
@@ -151,27 +150,12 @@ public class ScoreServer
 		return reply;
 	}
 
-	// Form fields, url-encoded or multipart.
+	// Form fields, url-encoded (as the WWW stand-in posts them).
 	static Dictionary<string, string> ReadForm(HttpListenerRequest request)
 	{
 		string body;
 		using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
 		Dictionary<string, string> form = new Dictionary<string, string>();
-		string type = request.ContentType ?? "";
-		Match boundary = Regex.Match(type, "boundary=\"?([^\";]+)\"?");
-		if (type.StartsWith("multipart/form-data") && boundary.Success)
-		{
-			foreach (string part in body.Split(new string[] { "--" + boundary.Groups[1].Value }, StringSplitOptions.None))
-			{
-				int split = part.IndexOf("\r\n\r\n");
-				Match name = Regex.Match(split < 0 ? "" : part.Substring(0, split), "name=\"?([^\";\r\n]+)\"?");
-				if (!name.Success) continue;
-				string content = part.Substring(split + 4);
-				if (content.EndsWith("\r\n")) content = content.Substring(0, content.Length - 2);
-				form[name.Groups[1].Value] = content;
-			}
-			return form;
-		}
 		foreach (string pair in body.Split('&'))
 		{
 			if (pair.Length == 0) continue;

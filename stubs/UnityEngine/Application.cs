@@ -42,16 +42,8 @@ namespace UnityEngine
 			}
 		}
 
-		// Spanish, or the language named by the setting ALRATOR_LANGUAGE.
-		public static SystemLanguage systemLanguage
-		{
-			get
-			{
-				SystemLanguage lang;
-				string name = Environment.GetEnvironmentVariable("ALRATOR_LANGUAGE");
-				return Enum.TryParse(name, true, out lang) ? lang : SystemLanguage.Spanish;
-			}
-		}
+		// The device's language: Spanish, the one the game forces anyway.
+		public static SystemLanguage systemLanguage { get { return SystemLanguage.Spanish; } }
 
 		public static string loadedLevelName { get { return Engine.activeScene; } }
 

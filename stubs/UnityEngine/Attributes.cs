@@ -35,14 +35,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)]
 	public class AddComponentMenu : Attribute
 	{
-		readonly string m_Menu;
-		readonly int m_Order;
-
-		public AddComponentMenu(string menuName) { m_Menu = menuName; }
-		public AddComponentMenu(string menuName, int order) { m_Menu = menuName; m_Order = order; }
-
-		public string componentMenu { get { return m_Menu; } }
-		public int componentOrder { get { return m_Order; } }
+		public AddComponentMenu(string menuName) { }
+		public AddComponentMenu(string menuName, int order) { }
 	}
 
 	// The component type this one needs on the same object.

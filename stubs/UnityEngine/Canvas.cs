@@ -4,8 +4,7 @@ namespace UnityEngine
 	public enum RenderMode
 	{
 		ScreenSpaceOverlay,
-		ScreenSpaceCamera,
-		WorldSpace
+		ScreenSpaceCamera
 	}
 
 	public class Canvas : Behaviour
@@ -16,8 +15,6 @@ namespace UnityEngine
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1f;
-		public bool interactable = true;
-		public bool blocksRaycasts = true;
 	}
 
 	public class CanvasRenderer : Component
@@ -25,6 +22,5 @@ namespace UnityEngine
 		float m_Alpha = 1f;
 
 		public void SetAlpha(float alpha) { m_Alpha = alpha; }
-		public float GetAlpha() { return m_Alpha; }
 	}
 }

@@ -74,7 +74,6 @@ namespace UnityEngine
 			internal MonoBehaviour owner;
 			internal string method;
 			internal double due;
-			internal float repeat;
 			internal bool cancelled;
 		}
 
@@ -217,7 +216,7 @@ namespace UnityEngine
 			CancelInvoke(owner, null);
 		}
 
-		internal static void Invoke(MonoBehaviour owner, string method, float delay, float repeat)
+		internal static void Invoke(MonoBehaviour owner, string method, float delay)
 		{
 			if (!Engine.HasMethod(owner.GetType(), method))
 			{
@@ -228,7 +227,6 @@ namespace UnityEngine
 			inv.owner = owner;
 			inv.method = method;
 			inv.due = Time.s_Time + delay;
-			inv.repeat = repeat;
 			s_Invokes.Add(inv);
 		}
 
@@ -246,8 +244,7 @@ namespace UnityEngine
 				if (inv.cancelled) continue;
 				if (!Object.Alive(inv.owner)) { inv.cancelled = true; continue; }
 				if (Time.s_Time < inv.due) continue;
-				if (inv.repeat > 0f) inv.due += inv.repeat;
-				else inv.cancelled = true;
+				inv.cancelled = true;
 				object ignored;
 				Engine.Call(inv.owner, inv.method, null, false, out ignored);
 			}

@@ -33,7 +33,7 @@ namespace UnityEngine
 	{
 		static Vector3 s_Mouse, s_NextMouse, s_MouseDelta;
 		static readonly bool[] s_Held = new bool[3], s_NextHeld = new bool[3], s_Down = new bool[3], s_Up = new bool[3];
-		static readonly HashSet<KeyCode> s_Queued = new HashSet<KeyCode>(), s_Keys = new HashSet<KeyCode>(), s_KeysUp = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> s_Queued = new HashSet<KeyCode>(), s_Keys = new HashSet<KeyCode>();
 		static Touch[] s_Touches = new Touch[0], s_NextTouches;
 		static Vector3 s_Acceleration;
 
@@ -43,7 +43,7 @@ namespace UnityEngine
 
 		public static void SetMouseButton(int button, bool held) { s_NextHeld[button] = held; }
 
-		// Down (and held) for the next frame only, up the frame after.
+		// Down for the next frame only.
 		public static void PressKey(KeyCode key) { s_Queued.Add(key); }
 
 		// Present for the next frame only.
@@ -61,8 +61,6 @@ namespace UnityEngine
 				s_Up[i] = !s_NextHeld[i] && s_Held[i];
 				s_Held[i] = s_NextHeld[i];
 			}
-			s_KeysUp.Clear();
-			s_KeysUp.UnionWith(s_Keys);
 			s_Keys.Clear();
 			s_Keys.UnionWith(s_Queued);
 			s_Queued.Clear();
@@ -79,7 +77,6 @@ namespace UnityEngine
 			Array.Clear(s_Up, 0, 3);
 			s_Queued.Clear();
 			s_Keys.Clear();
-			s_KeysUp.Clear();
 			s_Touches = new Touch[0];
 			s_NextTouches = null;
 		}
@@ -94,17 +91,11 @@ namespace UnityEngine
 
 		public static bool GetMouseButtonUp(int button) { return s_Up[button]; }
 
-		public static bool GetKey(KeyCode key) { return s_Keys.Contains(key); }
-
 		public static bool GetKeyDown(KeyCode key) { return s_Keys.Contains(key); }
-
-		public static bool GetKeyUp(KeyCode key) { return s_KeysUp.Contains(key); }
 
 		public static int touchCount { get { return s_Touches.Length; } }
 
 		public static Touch GetTouch(int index) { return s_Touches[index]; }
-
-		public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 
 		public static Vector3 acceleration { get { return s_Acceleration; } }
 

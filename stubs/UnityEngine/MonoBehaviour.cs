@@ -31,9 +31,7 @@ namespace UnityEngine
 
 		public void StopAllCoroutines() { Scheduler.StopAll(this); }
 
-		public void Invoke(string methodName, float time) { Scheduler.Invoke(this, methodName, time, 0f); }
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Scheduler.Invoke(this, methodName, time, repeatRate); }
+		public void Invoke(string methodName, float time) { Scheduler.Invoke(this, methodName, time); }
 
 		public void CancelInvoke() { Scheduler.CancelInvoke(this, null); }
 

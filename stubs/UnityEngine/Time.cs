@@ -35,8 +35,6 @@ namespace UnityEngine
 
 		public static float deltaTime { get { return s_InFixed ? s_FixedDeltaTime : s_DeltaTime; } }
 
-		public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
 
 		public static float timeScale
@@ -50,8 +48,6 @@ namespace UnityEngine
 			get { return s_FixedDeltaTime; }
 			set { s_FixedDeltaTime = value; }
 		}
-
-		public static float fixedTime { get { return (float)s_FixedTime; } }
 
 		public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
 

@@ -22,8 +22,6 @@ namespace UnityEngine.Events
 			}
 		}
 
-		public void RemoveAllListeners() { listeners.Clear(); }
-
 		// A snapshot, so listeners may add or remove listeners while the event runs.
 		internal Delegate[] Snapshot() { return listeners.ToArray(); }
 	}
@@ -32,7 +30,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 
 		public void Invoke()
 		{
@@ -44,7 +41,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
 
 		public void Invoke(T0 arg0)
 		{
