@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The older NGUI flow, through the host: splash screens, main menu and garage, loading screen, Facebook button.
+// The older NGUI flow, through the host: the splash screens hold the game's load.
 public class LegacyTests
 {
 	static string[] Screens(string output)
@@ -23,42 +23,18 @@ public class LegacyTests
 		Assert.StartsWith("SplashScreens", screens[3]);
 		Assert.StartsWith("Game", screens[4]);
 	}
-
-	[Fact]
-	public void GarageTransitionIsRememberedAndPlayGoesThroughTheLoadingScreen()
-	{
-		HostRun run = new HostRun();
-		string[] first = Screens(run.Run("wait 0.1;screen;click GarageButton;wait 2.2;screen", "MainMenu"));
-		Assert.Contains("clickable: PlayButton, GarageButton, SettingsButton, FacebookButton", first[1]);
-		Assert.Contains("GarageTitle: Garage", first[2]);
-		Assert.Contains("\"loadScene\": \"Garage\"", File.ReadAllText(Path.Combine(run.DataPath, "PlayerPrefs.json")));
-
-		// Started again, the menu opens in the garage; its play button waits a second on the loading screen.
-		string[] second = Screens(run.Run("wait 0.1;screen;click RaceButton;wait 0.5;screen;wait 0.7;screen", "MainMenu"));
-		Assert.Contains("clickable: RaceButton", second[1]);
-		Assert.DoesNotContain("PlayButton", second[1]);
-		Assert.StartsWith("LoadingScreen", second[2]);
-		Assert.StartsWith("Game", second[3]);
-	}
-
-	[Fact]
-	public void SettingsAndFacebookButtonsOfTheMenu()
-	{
-		string[] screens = Screens(new HostRun().Run("wait 0.1;click SettingsButton;screen;click CloseSettingsButton;click FacebookButton;screen;click FacebookButton;screen", "MainMenu"));
-		Assert.Contains("clickable: CloseSettingsButton", screens[1]);
-		Assert.Contains("FacebookButton: Log Out", screens[2]);
-		Assert.Contains("FacebookButton: Log In", screens[3]);
-	}
 }
 
-// The same scenes in process, where positions, cameras and atlases can be read. They share the engine's statics.
+// The older NGUI flow in process (atlases, main menu and garage, loading screen), where positions, cameras and
+// atlases can be read. They share the engine's statics.
 [Collection("Engine")]
 public class LegacyEngineTests
 {
-	static void Load(string scene)
+	// A start of the player from that scene, with a fresh data folder unless one is given (a restart).
+	static void Load(string scene, string data = null)
 	{
 		UnityPlayer.Reset();
-		Environment.SetEnvironmentVariable("ALRATOR_DATA_PATH", Path.Combine(Path.GetTempPath(), "alrator-test-" + Guid.NewGuid().ToString("N")));
+		Environment.SetEnvironmentVariable("ALRATOR_DATA_PATH", data ?? Path.Combine(Path.GetTempPath(), "alrator-test-" + Guid.NewGuid().ToString("N")));
 		LegacyScenes.Register();
 		Application.LoadLevel(scene);
 		UnityPlayer.Frame();
@@ -92,11 +68,13 @@ public class LegacyEngineTests
 		}
 	}
 
+	// The garage transition moves its pieces and the viewport camera follows the garage; the menu remembers it.
 	[Fact]
-	public void GarageTransitionMovesItsPiecesAndTheViewportCameraFollowsTheGarage()
+	public void GarageTransitionIsRememberedAndPlayGoesThroughTheLoadingScreen()
 	{
 		Load("MainMenu");
 		UnityPlayer.Frame();
+		Assert.Contains("clickable: PlayButton, GarageButton, SettingsButton, FacebookButton", HostCommands.Screen());
 		Camera garageCamera = GameObject.Find("GarageCamera").GetComponent<Camera>();
 		Assert.False(garageCamera.enabled);
 
@@ -113,17 +91,38 @@ public class LegacyEngineTests
 		Assert.True(garageCamera.enabled);
 		Rect rect = garageCamera.rect;
 		Assert.Equal(new float[] { 0.359375f, 0.25f, 0.28125f, 0.5f, 0.5f }, new float[] { rect.x, rect.y, rect.width, rect.height, garageCamera.orthographicSize }, new Close());
+		Assert.Contains("GarageTitle: Garage", HostCommands.Screen());
+
+		// Started again, the menu opens in the garage; its play button waits a second on the loading screen.
+		Load("MainMenu", Environment.GetEnvironmentVariable("ALRATOR_DATA_PATH"));
+		UnityPlayer.Frame();
+		string menu = HostCommands.Screen();
+		Assert.Contains("clickable: RaceButton", menu);
+		Assert.DoesNotContain("PlayButton", menu);
+		GameScene.Register();
+		HostCommands.Click("RaceButton");
+		UnityPlayer.Run(0.5f);
+		Assert.Equal("LoadingScreen", Application.loadedLevelName);
+		UnityPlayer.Run(0.7f);
+		Assert.Equal("Game", Application.loadedLevelName);
 	}
 
+	// The menu's settings open and close; its Facebook button logs in and out, and can publish only when the user
+	// grants publishing.
 	[Fact]
-	public void FacebookButtonCanPublishOnlyWhenTheUserGrantsPublishing()
+	public void SettingsAndFacebookButtonsOfTheMenu()
 	{
 		Load("MainMenu");
-		UnityPlayer.Frame();
+		UnityPlayer.Run(0.1f);
+		HostCommands.Click("SettingsButton");
+		Assert.Contains("clickable: CloseSettingsButton", HostCommands.Screen());
+		HostCommands.Click("CloseSettingsButton");
 		FBConnect.CanPublish = false;
 		HostCommands.Click("FacebookButton");
+		Assert.Contains("FacebookButton: Log Out", HostCommands.Screen());
 		Assert.False(FBConnect.CanPublish);
 		HostCommands.Click("FacebookButton");
+		Assert.Contains("FacebookButton: Log In", HostCommands.Screen());
 
 		string user = Path.Combine(Path.GetTempPath(), "alrator-fb-" + Guid.NewGuid().ToString("N") + ".json");
 		File.WriteAllText(user, "{\"id\":\"20001\",\"name\":\"Eva\",\"permissions\":[\"public_profile\",\"publish_to_groups\"],\"friends\":[]}");

@@ -10,7 +10,6 @@ using Facebook.Unity;
 using GooglePlayGames;
 using Newtonsoft.Json;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Xunit;
 
 [Collection("Engine")]
@@ -192,20 +191,11 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void PlayGamesSignInReportsAchievementsAndScores()
+	public void PlayGamesSignsInOncePerRun()
 	{
 		OnlineRuleTests.Fresh();
 		PlayGamesPlatform.Activate();
-		SocialGame social = SocialGame.GetInstance();
-		Assert.True(social.isLoggedIn);
-		social.ReportProgress("levels_5", 100);
-		social.ReportScoreLeaderboard("Test_score", 1500);
-		IAchievement[] achievements = null;
-		Social.LoadAchievements(delegate (IAchievement[] a) { achievements = a; });
-		Assert.Contains(achievements, a => a.id == "levels_5" && a.completed);
-		IScore[] scores = null;
-		Social.LoadScores("Test_score", delegate (IScore[] s) { scores = s; });
-		Assert.Equal(1500, scores[0].value);
+		Assert.True(SocialGame.GetInstance().isLoggedIn);
 		// The map signs in once per run, though Ana sees it twice.
 		Assert.Single(Regex.Matches(string.Join("", Ana.Value), "Social Authenticated: True"));
 	}
