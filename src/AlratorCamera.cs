@@ -88,9 +88,13 @@ public class AlratorCamera : BaseCamera{
         Car.OnFloatingAlrator -= FloatingAlrator;
     }
 
+    private Coroutine adjustYOffset;
+
     public void FloatingAlrator(bool active)
     {
-        StartCoroutine(AdjustYOffset(active ? 1 : 0));
+        // A raise and a lower running together would cancel each other out and never end.
+        if (adjustYOffset != null) StopCoroutine(adjustYOffset);
+        adjustYOffset = StartCoroutine(AdjustYOffset(active ? 1 : 0));
     }
 
     /// <summary>
@@ -214,7 +218,7 @@ public class AlratorCamera : BaseCamera{
         shakeWeight = Mathf.Lerp(shakeWeight, 0, Time.deltaTime * 3);
         // Boost shake is suppressed in proportion to the fixed shot. The external shakeWeight is
         // clamped to 0..1 before it is added.
-        shakeIntensity = boostWeight * (1 - fixedWeight.updateValue) + Mathf.Clamp01(shakeWeight);
+        shakeIntensity = boostWeight * (1 - fixedWeight.cachedValue) + Mathf.Clamp01(shakeWeight);
 
         shakeTime += Time.deltaTime;
         // A new random shake direction is chosen at most every 0.05 s. Slerp then eases toward it,
