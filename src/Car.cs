@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class Car : BaseCar
@@ -123,15 +124,14 @@ public class Car : BaseCar
 		{
 			this.lightIntensity = 0.5f;
 		}
-		// The default is the current color written as three comma-separated values. float.Parse
-		// follows the current culture, so a locale that uses commas as decimal separators would
-		// split the stored string differently.
-		string colorString = PlayerPrefs.GetString(base.name + " color", string.Format("{0:0.00}, {1:0.00}, {2:0.00}", this.color.r, this.color.g, this.color.b));
+		// The default is the current color written as three comma-separated values, in the
+		// invariant culture so that a locale with comma decimals does not split it differently.
+		string colorString = PlayerPrefs.GetString(base.name + " color", string.Format(CultureInfo.InvariantCulture, "{0:0.00}, {1:0.00}, {2:0.00}", this.color.r, this.color.g, this.color.b));
 		string[] colorParts = colorString.Split(new char[]
 		{
 			','
 		});
-		this.color = new Color(float.Parse(colorParts[0]), float.Parse(colorParts[1]), float.Parse(colorParts[2]));
+		this.color = new Color(float.Parse(colorParts[0], CultureInfo.InvariantCulture), float.Parse(colorParts[1], CultureInfo.InvariantCulture), float.Parse(colorParts[2], CultureInfo.InvariantCulture));
 		this.SetupStates();
 		this.DisableSuperVitaminas();
 	}
@@ -312,6 +312,9 @@ public class Car : BaseCar
 		// and the game-over flow run right after.
 		this.crashStartDistance = this.distance;
 		this.crashStartTotalDistance = this.totalDistance;
+		this.crashOffset = crashOffset;
+		this.crashRotation = crashRotation;
+		this.crashHeight = crashHeight;
 		base.SetState("Crash", 0f);
 		MonoSingleton<GameManager>.Instance.GameOver();
 	}
@@ -445,16 +448,14 @@ public class Car : BaseCar
 			MonoSingleton<MissionManager>.Instance.UpdateCompletionStatus();
 		}
 
-		// The length is taken for the current loft, but the index is reset to 0 before the modulo,
-		// so the carried remainder is measured against loft 0's length.
 		if (this.distance > this.currentTrackSegment.GetLength(this.currentLoftIndex))
 		{
+			// The overshoot past the old segment's end carries into the new segment, measured on
+			// the loft the car was on. For example, a length of 50 and a distance of 52 leave 2 on
+			// the next segment, so movement is not lost at the seam.
+			this.distance %= this.currentTrackSegment.GetLength(this.currentLoftIndex);
 			this.currentLoftIndex = 0;
 			this.currentLoftSwapped = false;
-			// The overshoot past the old segment's end carries into the new segment. For example,
-			// a length of 50 and a distance of 52 leave 2 on the next segment, so movement is not
-			// lost at the seam.
-			this.distance %= this.currentTrackSegment.GetLength(this.currentLoftIndex);
 			this.previousTrackSegment = this.currentTrackSegment;
 			this.currentTrackSegment = GameManager.trackCreator.GetNextTrackSegment(this.currentTrackSegment);
 			this.trackSegmentStunt = this.currentTrackSegment.GetComponent<TrackSegmentStunt>();
@@ -1039,17 +1040,18 @@ public class Car : BaseCar
 		AudioManager.PlaySFX("voice_alratorVolador", this.stuntTransform.gameObject, 1f, 1f, 0f, false);
 		this.immunity = Car.floatingAlratorDuration;
 		this.floatingAlratorYFix = 0f;
-		// This loop runs inside one frame with no yield, so the lift reaches 1.2 at once instead
-		// of rising over time. The descent loop works the same way.
+		// The lift rises to 1.2 a frame at a time, and the descent below works the same way.
 		do
 		{
 			this.floatingAlratorYFix += Time.deltaTime * 0.5f;
+			yield return null;
 		}
 		while (this.floatingAlratorYFix < 1.2f);
 		yield return new WaitForSeconds(Car.floatingAlratorDuration);
 		do
 		{
 			this.floatingAlratorYFix -= Time.deltaTime;
+			yield return null;
 		}
 		while (this.floatingAlratorYFix > 0f);
 		this.floatingAlratorYFix = 0f;

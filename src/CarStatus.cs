@@ -141,8 +141,6 @@ public class CarStatus : MonoSingleton<CarStatus>
         if (updateCarMaxSpeed)
             carMaxSpeed = velocity;
 
-        carMaxSpeed = 5f;
-
     }
 
     private void EnterEnduranceMode()
