@@ -79,7 +79,10 @@ public static class GameScene
 			particles[i].color = Color.white;
 		}
 		fog.SetParticles(particles, particles.Length);
-		wiper.eraseHandUIWidget = Build.Add<UISprite>("EraseHand", Build.Add<UIPanel>("HandPanel", go.transform).transform);
+		// The hand is in the UI beside the wiper, not under it, and hidden until the fog starts.
+		UIPanel hand = Build.Add<UIPanel>("HandPanel", null);
+		hand.alpha = 0;
+		wiper.eraseHandUIWidget = Build.Add<UISprite>("EraseHand", hand.transform);
 	}
 
 	// TrackCreator keeps these two as [SerializeField] privates, set as the inspector would.

@@ -60,6 +60,11 @@ public class FogWiper : OptimizedGameObject
 		fogParticleSystem.gameObject.layer = LayerMask.NameToLayer("FogWiper");
 	}
 	
+	void OnDestroy()
+	{
+		RenderTexture.ReleaseTemporary(renderTexture);
+	}
+	
 	public void StartFogFade()
 	{
 		gameObject.SetActive(true);
@@ -126,10 +131,10 @@ public class FogWiper : OptimizedGameObject
 			fogParticleSystem.SetParticles(particles, numParticles);
 		}
 		
-		// hide if no more particles
+		// hide if no more particles; the hand fades on its own widget, which stays active
 		if(numParticles == 0)
 		{	
-			StartCoroutine(FadeHandWidget(1,0,1));
+			eraseHandUIWidget.StartCoroutine(FadeHandWidget(1,0,1));
 			gameObject.SetActive(false);
 		}
 	}

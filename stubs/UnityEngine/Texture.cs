@@ -53,6 +53,10 @@ namespace UnityEngine
 		{
 			return new RenderTexture(width, height, depthBuffer);
 		}
+
+		public static void ReleaseTemporary(RenderTexture temp)
+		{
+		}
 	}
 
 	public class Sprite : Object
