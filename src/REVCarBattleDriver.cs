@@ -342,8 +342,12 @@ public class REVCarBattleDriver : FiniteStateMachine {
     }
 
     void StateHitOnEnter() {
-        StartCoroutine(HitUpdateCoroutine());
-        StartCoroutine(ShakeCoroutine());
+        // A hit during an earlier hit's slowdown takes over from it, so only the latest hit ends
+        // in Drive or Escape.
+        StopCoroutine("HitUpdateCoroutine");
+        StopCoroutine("ShakeCoroutine");
+        StartCoroutine("HitUpdateCoroutine");
+        StartCoroutine("ShakeCoroutine");
         StartCoroutine(ShakeCameraCoroutine(5f));
     }
 
