@@ -21,6 +21,7 @@ public class Coin : FiniteStateMachine {
     private Vector3 startPosition;
     private Vector3 uiTargetPosition;
     private bool attracted = false;
+    private int worldLayer;
     [System.NonSerialized]
     public bool rocketCoin = false;
     public static bool superVitaminaActive;
@@ -41,6 +42,7 @@ public class Coin : FiniteStateMachine {
     }
 
     void Awake() {
+        worldLayer = gameObject.layer;
         // Assigned with =, replacing any other handler on this pool entry.
         cachedPoolManaged.spawnDelegate = SpawnDelegate;
         cachedPoolManaged.instantiateDelegate = InstantiateDelegate;
@@ -51,10 +53,11 @@ public class Coin : FiniteStateMachine {
     }
 
     /// <summary>
-    /// Pooled coins keep earlier state, so each spawn resets the flags, idle state and look.
+    /// Pooled coins keep earlier state, so each spawn resets the flags, layer, idle state and look.
     /// </summary>
     void SpawnDelegate() {
         attracted = false;
+        gameObject.layer = worldLayer;
         rocketCoin = false;
         // A random starting angle keeps rows of coins from spinning in step.
         modelTransform.Rotate(new Vector3(0, Random.Range(0, 180), 0));
@@ -99,8 +102,9 @@ public class Coin : FiniteStateMachine {
 
     void StateAttractedOnEnter() {
         startPosition = cachedTransform.position;
+        // The global count takes the coin's value when it is paid, so only the environment's
+        // count is raised here.
         UserDataManager.currentEnvironmentTriggerData.coinHitsWithMagnetPower++;
-        UserDataManager.globalTriggerData.coinHitsWithMagnetPower++;
         MonoSingleton<AchievementManager>.Instance.UpdateAchievementsStatus();
     }
 
