@@ -258,11 +258,11 @@ public class BaseCar : FiniteStateMachine
     public void CheckSlideCollisions(Vector3 pos)
     {
         RaycastHit[] hitCheck = Physics.RaycastAll(pos ,stuntTransform.up);
-        // Only one obstacle is counted per clear. The jump resets the collider at its start, and
-        // the slide path relies on that same reset.
+        // Only one obstacle is counted per clear. The jump and the slide (Car.EnableSlide) each
+        // reset the collider at their start.
         if( previousRayCastCollider == null)
         {
-            for (int i = 0; i < hitCheck.Length; i++)
+            for (int i = 0; i < hitCheck.Length && previousRayCastCollider == null; i++)
             {
                 if(hitCheck[i].collider.gameObject.name.Contains("VallaAlta"))
                 {
@@ -288,7 +288,7 @@ public class BaseCar : FiniteStateMachine
         RaycastHit[] hitCheck = Physics.RaycastAll(pos ,-Vector3.up);
         if (previousRayCastCollider == null) 
         {
-            for (int i = 0; i < hitCheck.Length; i++)
+            for (int i = 0; i < hitCheck.Length && previousRayCastCollider == null; i++)
             {
                 if(hitCheck[i].collider.name.Contains("Tacos"))
                 {

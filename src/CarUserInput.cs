@@ -63,7 +63,8 @@ public class CarUserInput : OptimizedGameObject {
         accelerometerInput = false;
     }
     private Vector2 touchStartPosition;
-    bool swipeDone = false;
+    // Set until the first press, so the pointer's place before any press is not read as a drag.
+    bool swipeDone = true;
     private bool swipeLeftDone = false;
     void Update()
     {

@@ -22,6 +22,6 @@ public class Clock : OptimizedGameObject {
 
     void DespawnDelegate()
     {
-        current = null;
+        if (current == this) current = null;
     }
 }

@@ -139,6 +139,6 @@ public class LightFlare : OptimizedGameObject
 		
 		flareMaterial.SetPass(0);
 		
-		DoFlares(cachedTransform.position,Vector3.zero,lightTransform.position,0.0f);
+		DoFlares(cachedTransform.position,cachedTransform.position + cachedTransform.forward,lightTransform.position,0.0f);
 	}
 }

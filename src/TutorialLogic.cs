@@ -15,7 +15,8 @@ public class TutorialLogic : MonoSingleton<TutorialLogic> {
 	public TutorialStep currentTutorialStep = TutorialStep.None;
 	// Use this for initialization
 	void Start () {
-		car = GameObject.FindWithTag("Car").GetComponent<Car>();
+		GameObject tagged = GameObject.FindWithTag("Car");
+		if (tagged != null) car = tagged.GetComponent<Car>();
 		// While the tutorial is pending the UI canvas renders as a screen-space overlay;
 		// TutorialFinished switches it back to camera space.
 		if (!MonoSingleton<UserDataManager>.Instance.gameProgress.tutorialDone) {
@@ -27,7 +28,8 @@ public class TutorialLogic : MonoSingleton<TutorialLogic> {
 	void Update () {
 		// Covers the case where the tagged car did not exist yet when Start ran.
 		if (car == null) {
-			car = GameObject.FindWithTag("Car").GetComponent<Car>();
+			GameObject tagged = GameObject.FindWithTag("Car");
+			if (tagged != null) car = tagged.GetComponent<Car>();
 		}
 	}
 

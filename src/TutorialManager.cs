@@ -329,6 +329,11 @@ public class TutorialManager : MonoSingleton<TutorialManager>
     /// </summary>
     void OnCompleteCallback()
     {
+        // The hand's y goes back to 0 first; the up and down sweeps below then set their own start.
+        instructionsHand.transform.localPosition = new Vector3(instructionsHand.transform.localPosition.x, 
+            0f, 
+            transform.localPosition.z);
+
         if (currentStep == "SwipeRight" && currentStage == TutorialStage.Gameplay) 
         {
             // Right swipe: jump back to x = -284, then slide to +284 over 2 s on unscaled time.
@@ -397,11 +402,6 @@ public class TutorialManager : MonoSingleton<TutorialManager>
                     "ignoretimescale", true));
             }
         }
-
-        // Runs after any tween above has started and sets the hand's y to 0.
-        instructionsHand.transform.localPosition = new Vector3(instructionsHand.transform.localPosition.x, 
-            0f, 
-            transform.localPosition.z);
     }
 
     /// <summary>
