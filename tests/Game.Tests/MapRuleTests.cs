@@ -71,6 +71,8 @@ public class MapRuleTests
 		GameProgress progress = managers.AddComponent<UserDataManager>().gameProgress;
 		MapScenes.Register();
 		AudioAssets.Register();
+		// The map's level data is static: another test's map may still be in it, with no file behind it.
+		typeof(MapManager).GetField("levelsData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new List<MapLevelData>());
 		LoadMap();
 		// The map's level data is static: start from a deleted map.
 		MonoSingleton<MapManager>.Instance.DeleteProgress();

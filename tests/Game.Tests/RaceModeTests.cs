@@ -33,11 +33,23 @@ public class RaceModeTests
 	}
 
 	// The chase camera keeps close behind the runner as it goes; the level's environment sets the light, the plain
-	// costume off the beach plays the Normal music.
+	// costume off the beach plays the Normal music. A locale with comma decimals reads the costume's colour the same;
+	// the camera rises and comes back down with the floating power-up, and blends into a fixed shot at its pace.
 	[Fact]
 	public void TheChaseCameraFollowsTheRunnerInItsEnvironmentsLightAndMusic()
 	{
-		Car car = Race(1, Done);
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
+		Car car;
+		try
+		{
+			car = Race(1, Done);
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+		Assert.Equal(Color.white, car.color);
 		Transform camera = GameManager.gameCamera.transform;
 		Vector3 start = car.cachedTransform.position;
 		HostRun.Play("wait 4");
@@ -49,6 +61,18 @@ public class RaceModeTests
 		Assert.Equal(3f, ambient.r + ambient.g + ambient.b, 2);
 		Assert.Equal(0.5f, GameObject.Find("Directional Light").GetComponent<Light>().intensity, 3);
 		Assert.Equal("DrAlrator_Musica_Normal_Draft1", AudioManager.PlayedMusicName());
+
+		// A fixed shot with a 1 s transition is about a quarter blended in after half a second.
+		CameraPlacementData shot = new CameraPlacementData();
+		shot.camera = new GameObject("Shot").AddComponent<Camera>();
+		shot.transitionDuration = 1;
+		GameManager.gameCamera.SetFixed(shot);
+		HostRun.Play("wait 0.5");
+		Assert.InRange(AlratorCamera.fixedWeight.value, 0.2f, 0.35f);
+
+		// Floating, then another power-up before the camera has risen: it goes back down and stays there.
+		HostRun.Play("key L;wait 0.2;key Q;wait 0.5");
+		Assert.InRange(AlratorCamera.yOffset, -0.1f, 0f);
 	}
 
 	// A costume's own music is kept after the track builds its environment.
@@ -81,12 +105,17 @@ public class RaceModeTests
 		HostRun.Play(Tutorial);
 		Assert.True(Until(delegate { return car.currentState.name == "Crash"; }, 10));
 		Assert.False(GameManager.IsPlaying());
+		// The hit on the car spins the runner; the shared max speed is held at 0.
+		HostRun.Play("wait 0.5");
+		Assert.True(Vector3.Dot(Vector3.up, car.stuntTransform.localRotation * Vector3.up) < 0.8f);
+		Assert.Equal(0f, CarStatus.carMaxSpeed);
 		GameManager.Instance.Revive();
 		UnityPlayer.Frame();
 		Assert.Equal("Drive", car.currentState.name);
 		Assert.True(GameManager.IsPlaying());
 		Assert.True(car.blinking > 4.9f);
 		Assert.True(car.GetComponentInChildren<Collider>().enabled);
+		Assert.Equal(15f, CarStatus.carMaxSpeed);
 	}
 
 	// While the first run waits at the tutorial's first step, the run is a time attack of the 60 s a start gives.
@@ -232,6 +261,24 @@ public class RaceModeTests
 		Assert.True(Until(delegate { return rival.currentState.name == "Escape"; }, 3));
 	}
 
+	// Hits that come during an earlier hit's slowdown: the third one's escape is entered once and not cut short.
+	[Fact]
+	public void HitsInQuickSuccessionEndInOneEscape()
+	{
+		Battle();
+		REVCarBattleDriver rival = REVCarBattleDriver.current;
+		Assert.True(Until(delegate { return rival.currentState.name == "Drive"; }, 40));
+		rival.GetHit();
+		HostRun.Play("wait 3");
+		rival.GetHit();
+		HostRun.Play("wait 1");
+		rival.GetHit();
+		Assert.True(Until(delegate { return rival.currentState.name == "Escape"; }, 3));
+		HostRun.Play("wait 2");
+		Assert.Equal("Escape", rival.currentState.name);
+		Assert.Equal("Hit", rival.previousState.name);
+	}
+
 	[Fact]
 	public void TheFogWiperClearsTheFogWherePressed()
 	{
@@ -256,6 +303,32 @@ public class RaceModeTests
 		{
 			Assert.Equal(i == 22 ? 0 : 255, fog[i].color.a);
 		}
+
+		// No fog left: the wiper goes and its hand fades out.
+		wiper.GetComponentInChildren<ParticleSystem>().SetParticles(fog, 0);
+		HostRun.Play("wait 1.2");
+		Assert.False(wiper.gameObject.activeSelf);
+		Assert.Equal(0f, wiper.eraseHandUIWidget.panel.alpha);
+	}
+
+	// The magnet pulls coins in and each is counted once, at its value; a coin paid at the HUD flies in the overlay and
+	// comes back from its pool in the world's layer.
+	[Fact]
+	public void MagnetCoinsCountOnceAndAPaidCoinComesBackInTheWorldsLayer()
+	{
+		Race(1, Done).EnableMagnet();
+		HostRun.Play("wait 3");
+		Assert.True(UserDataManager.globalTriggerData.coinHitsWithMagnetPower > 0);
+		Assert.Equal(UserDataManager.Coins, UserDataManager.globalTriggerData.coinHitsWithMagnetPower + UserDataManager.globalTriggerData.coinHitsWithoutMagnetPower);
+
+		SpawnPool pool = PoolManager.CreatePool("Reused");
+		pool.AllocateInstancesForPrefab(RacePrefabs.Coin, 1);
+		PoolManaged coin = pool.Spawn(RacePrefabs.Coin);
+		UnityPlayer.Frame();
+		coin.GetComponent<Coin>().GetPickedUp();
+		Assert.True(Until(delegate { return !coin.gameObject.activeSelf; }, 2));
+		Assert.Same(coin, pool.Spawn(RacePrefabs.Coin));
+		Assert.Equal(RacePrefabs.Coin.layer, coin.gameObject.layer);
 	}
 
 	// Level 2 (its coin mission keeps the runner at the rival's pace; level 1's third one would speed it past) with the
