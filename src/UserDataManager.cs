@@ -135,9 +135,11 @@ public class GameProgress
 	public int gamesPlayed = 0;
 
 	//Cars bought by Player - Default values
+	[JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
 	public List<string> buyedCarNames = new List<string> {"Super Blitzen", "Baja Truck", "Quick N' Sik", "Fast 4WD"};
 
 	//Booster bought by Player - Default values
+	[JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
 	public List<string> boughtPowerUps = new List<string> {"None"};
 
 	//Test: App in Review mode

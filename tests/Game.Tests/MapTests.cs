@@ -29,6 +29,8 @@ public class MapTests
 		Assert.Contains("CurrentObjective: CORRE 150 METROS", screens[1]);
 		Assert.Contains("LevelName: NIVEL 2", screens[2]);
 		Assert.Contains(coins, screens[2]);
+		// The saved lists are read back as they were, not added to the defaults.
+		Assert.Single(Progress(host.DataPath)["boughtPowerUps"]);
 	}
 
 	[Fact]
