@@ -370,6 +370,7 @@ public class MapManager : MonoSingleton<MapManager>
                 levelsData = new List<MapLevelData>();
                 MonoSingleton<UserDataManager>.Instance.CurrentLevelData = null;
                 MonoSingleton<UserDataManager>.Instance.CurrentLevel = null;
+                CurrentLevel = null;
                 SetDefaultValues();
 
                 Debug.Log("Clean");

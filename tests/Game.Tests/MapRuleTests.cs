@@ -74,6 +74,7 @@ public class MapRuleTests
 		LoadMap();
 		// The map's level data is static: start from a deleted map.
 		MonoSingleton<MapManager>.Instance.DeleteProgress();
+		Assert.True(Level(1).isLevelActive());
 		LoadMap();
 		Assert.False(Level(2).isLevelActive());
 
