@@ -64,7 +64,7 @@ public class StringTable
 
 						return Values [ki] [li];
 					}
-					else if (Langs.Count > 0)
+					else if (Langs.Count > 0 && Values [ki].Count > 0)
 						return Values [ki] [0];
 				}
 
@@ -170,9 +170,9 @@ public class StringTable
 						cell = cell.Replace ("\"", "");
 					}
 
-					// The row number, not the key's position in Keys, picks the value list. The
-					// two stay in line only while every row's key is new.
-					this[rows - 1, langindex - 0] = cell;
+					// The key's position in Keys picks the value list, so a repeated key's later row
+					// replaces its earlier values.
+					this[Keys.IndexOf (csvbits[0]), langindex - 0] = cell;
 					langindex++;
 				}
 			}
@@ -246,7 +246,9 @@ public class StringTable
 	public static void LoadDefault ()
 	{
 		TextAsset Data = Resources.Load (DefaultLocation, typeof (TextAsset)) as TextAsset;
-		Load (Data);
+		// A missing or unreadable table gives an empty one, so reads return "" and don't load again.
+		if ((Data == null || !Load (Data)) && StringTable.Data == null)
+			StringTable.Data = new StringTableData();
 	}
 
 	public static void AddKey (string key)

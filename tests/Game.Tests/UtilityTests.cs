@@ -149,11 +149,16 @@ public class UtilityEngineTests
 	[Fact]
 	public void TableLookupsOfAMissingKeyOrLanguage()
 	{
+		// No table among the assets: reads give "".
+		StringTable.LoadDefault();
+		Assert.Equal("", StringTable.ReadString("nothing", SystemLanguage.English));
 		UtilityAssets.Register();
 		StringTable.LoadDefault();
 		Assert.Equal("Tienda", StringTable.ReadString("shop", SystemLanguage.Spanish));
 		Assert.Equal("", StringTable.ReadString("nothing", SystemLanguage.English));
 		Assert.Equal("Jugar", StringTable.ReadString("play", SystemLanguage.German));
+		StringTable.AddKey("added");
+		Assert.Equal("", StringTable.ReadString("added", SystemLanguage.German));
 		Assert.False(StringTable.Load(new TextAsset("not a table")));
 		Assert.Equal("Shop", StringTable.ReadString("shop", SystemLanguage.English));
 
