@@ -43,6 +43,7 @@ public class GameControl : MonoBehaviour {
 		WAITING_FOR_INIT, WAITING_FOR_INITIAL_PLAYER_DATA, DONE
 	}
 	private LoadingState loadingState;
+	private int profileRetries;
 
 
 	private static List<object> friends = null;
@@ -113,6 +114,7 @@ public class GameControl : MonoBehaviour {
 	{
 		Util.Log("SetInit");
 		enabled = true; // "enabled" is a checkbox property in the Unity editor; this sets it
+		loadingState = LoadingState.WAITING_FOR_INITIAL_PLAYER_DATA;
 		if (FB.IsLoggedIn)
 		{
 			Util.Log("Already logged in");
@@ -194,6 +196,7 @@ public class GameControl : MonoBehaviour {
 
 	private void OnLoggedIn()
 	{
+		profileRetries = 0;
 		FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", HttpMethod.GET, APICallback);
 
 		LoadPicture(Util.GetPictureURL("me", 200, 200), MyPictureCallback);
@@ -225,8 +228,9 @@ public class GameControl : MonoBehaviour {
 		if (result.Error != null)
 		{
 			Util.LogError(result.Error);
-			// Let's just try again
-			FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", HttpMethod.GET, APICallback);
+			// Let's just try again, up to three times per login
+			if (profileRetries++ < 3)
+				FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", HttpMethod.GET, APICallback);
 			return;
 		}
 		
@@ -357,7 +361,7 @@ public class GameControl : MonoBehaviour {
 				});
 			}
 		}
-		
+		starkListaInvite.AddRange(names.Cast<string>());
 
 		StartCoroutine(APICallbackInviteCheckIfUserExists());
 		

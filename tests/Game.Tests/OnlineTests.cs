@@ -180,6 +180,8 @@ public class OnlineTests
 		try
 		{
 			Assert.Equal(new List<string> { "10002,4200,Luis Perez", "10003,3100,Marta Ruiz", "10001,0,Ana Lopez" }, control.starkLista);
+			control.ShowFriendsInvite();
+			Assert.Equal(new List<string> { "10002/Luis Perez", "10003/Marta Ruiz", "10004/Jorge Diaz" }, control.starkListaInvite);
 			OnlineRuleTests.RunUntil(delegate { return GameControl.userNameTexture != null; });
 			Assert.NotNull(GameControl.userNameTexture);
 			Assert.True(GameControl.friendImages.ContainsKey("10002"));
