@@ -91,7 +91,7 @@ public class Garage : MonoBehaviour
 	IEnumerator FadeSunShaftsCoroutine( float start, float end, float duration )
 	{
 		var t = 0f;
-		// A duration of zero or less writes no intensity at all.
+		// A duration of zero or less writes only the end value.
 		while( t < duration )
 		{
 			// For example, start 1, end 0, duration 1 at t = 0.25 gives 0.75.
@@ -108,6 +108,9 @@ public class Garage : MonoBehaviour
 			
 			t += Time.deltaTime;
 		}
+
+		foreach( var r in sunshaftRendereres )
+			r.material.SetFloat( "_Intensity", end );
 	}
 
 	
@@ -240,7 +243,7 @@ public class Garage : MonoBehaviour
 
 	IEnumerator PlayParticleEffectsCoroutine( GameObject go, float duration )
 	{
-		var particleSystems = go.GetComponentsInChildren<ParticleSystem>();
+		var particleSystems = go.GetComponentsInChildren<ParticleSystem>( true );
 
 		go.SetActive( true );
 		foreach( var ps in particleSystems )

@@ -92,6 +92,11 @@ public class LegacyEngineTests
 		Rect rect = garageCamera.rect;
 		Assert.Equal(new float[] { 0.359375f, 0.25f, 0.28125f, 0.5f, 0.5f }, new float[] { rect.x, rect.y, rect.width, rect.height, garageCamera.orthographicSize }, new Close());
 		Assert.Contains("GarageTitle: Garage", HostCommands.Screen());
+		// The unlock effect, hidden until shown, plays its particles.
+		Garage garage = UnityEngine.Object.FindObjectOfType<Garage>();
+		ParticleSystem sparks = garage.garageUnlockParticles.AddComponent<ParticleSystem>();
+		garage.ShowUnlockParticles();
+		Assert.True(sparks.isPlaying);
 
 		// Started again, the menu opens in the garage; its play button waits a second on the loading screen.
 		Load("MainMenu", Environment.GetEnvironmentVariable("ALRATOR_DATA_PATH"));
