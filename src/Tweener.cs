@@ -13,8 +13,8 @@ public class Tweener : MonoBehaviour
 	public Style style;
 	public Method _method;
 	/// <summary>
-	/// The setter is the only place sampleFunction changes. Assigning _method directly, for example
-	/// from the inspector, leaves the previous curve (Linear by default) in use.
+	/// The setter is the only place sampleFunction changes. StartTween applies _method through it,
+	/// so a method set directly, for example from the inspector, is used too.
 	/// </summary>
 	public Method method {
 		get {
@@ -144,6 +144,7 @@ public class Tweener : MonoBehaviour
 
 	public void StartTween()
 	{
+		method = _method;
 		startTime = Time.time;
 		tweenActive = true;
 	}

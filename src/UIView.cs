@@ -77,9 +77,9 @@ public class UIView : MonoBehaviour
             yield return StartCoroutine(anim(this));
         }
 
-        // Waits while the current state on layer 0 is still playing, comparing its normalized time
-        // with the state length.
-        while (ViewAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < ViewAnimator.GetCurrentAnimatorStateInfo(0).length)
+        // Waits while the current state on layer 0 is still in its first play: normalized time
+        // counts plays, so 1 is its end whatever its length in seconds.
+        while (ViewAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
         {
             yield return 0;
         }
@@ -102,7 +102,7 @@ public class UIView : MonoBehaviour
             yield return StartCoroutine(anim(this));
         }
 
-        while (ViewAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < ViewAnimator.GetCurrentAnimatorStateInfo(0).length)
+        while (ViewAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
         {
             yield return 0;
         }

@@ -247,7 +247,7 @@ public class UtilityEngineTests
 		TweenProbe tween = new GameObject("Tween").AddComponent<TweenProbe>();
 		tween.duration = 2f;
 		tween.startDelay = 0.5f;
-		tween.method = Tweener.Method.EaseOut;
+		tween._method = Tweener.Method.EaseOut;   // as the inspector sets it
 		tween.StartTween();
 		UnityPlayer.Run(0.4f);
 		Assert.Equal(0f, tween.value);
