@@ -28,6 +28,8 @@ public class UnReDo<T>
 
     public void PushAction(T action)
     {
+        // A new action starts a new history, so what was undone before can't be redone.
+        ReActions.Clear();
         PushAction(UnActions, action);
     }
 

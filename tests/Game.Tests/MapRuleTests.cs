@@ -1,10 +1,11 @@
 // Rules the map, its menus and the shop rest on, in process on the game's classes: XP levels, mission progress and
-// stars, the map's evaluation of a run, the back stack, notification options, the shop badge and the gate.
+// stars, the map's evaluation of a run, the back stack, notification options, the shop badge and tabs, and the gate.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("Engine")]
@@ -91,6 +92,24 @@ public class MapRuleTests
 		Assert.Equal(3, Open(1).Stars);
 		Assert.Equal(1, progress.levelsPerfectCleared);
 		Assert.False(Level(3).isLevelActive());
+	}
+
+	// A tab that is on, moved to another group, leaves its old group and turns the new group's tab off.
+	[Fact]
+	public void ATabMovedToAnotherGroupTurnsThatGroupsTabOff()
+	{
+		Fresh();
+		UITabGroup first = new GameObject("First").AddComponent<UITabGroup>();
+		UITabGroup second = new GameObject("Second").AddComponent<UITabGroup>();
+		UITabControl moved = new GameObject("Moved").AddComponent<UITabControl>();
+		moved.isOn = true;
+		moved.group = first;
+		UITabControl other = new GameObject("Other").AddComponent<UITabControl>();
+		other.isOn = true;
+		other.group = second;
+		moved.group = second;
+		Assert.False(other.isOn);
+		Assert.False(first.AnyTabsOn());
 	}
 
 	// GoBack skips an entry that names the scene already showing.

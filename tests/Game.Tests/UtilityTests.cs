@@ -17,6 +17,9 @@ public class UtilityTests
 		Assert.Equal("b", history.UnDo());
 		Assert.Equal("a", history.UnDo());
 		Assert.Null(history.UnDo());
+		// A new action leaves nothing to redo.
+		history.PushAction("c");
+		Assert.Null(history.ReDo());
 	}
 
 	[Fact]

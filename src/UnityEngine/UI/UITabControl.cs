@@ -30,7 +30,7 @@ namespace UnityEngine.UI
         /// <summary>
         /// Changing the group at runtime re-registers this tab and refreshes its visuals at once.
         /// </summary>
-        public UITabGroup group { get { return m_Group; } set { m_Group = value; if (Application.isPlaying) { SetToggleGroup(m_Group, true); PlayEffect(true); } } }
+        public UITabGroup group { get { return m_Group; } set { if (Application.isPlaying) { SetToggleGroup(value, true); PlayEffect(true); } m_Group = value; } }
 
         [Tooltip("Is the toggle currently on or off?")]
         [FormerlySerializedAs("IsActive")]
