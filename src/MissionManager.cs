@@ -67,8 +67,8 @@ public class MissionManager : MonoSingleton<MissionManager>
 
                 MonoSingleton<UserDataManager>.Instance.gameProgress.currentMissionProgress[i] = missions[i].Completed();
 
-                /// track missions completion event
-                if (missions[i].Completed())
+                /// track missions completion event, of a level's missions only (default tasks have no level)
+                if (missions[i].Completed() && MonoSingleton<UserDataManager>.Instance.CurrentLevel != null)
                 {
                     // missions completed event
                     Dictionary<string, object> eventData = new Dictionary<string, object> {
