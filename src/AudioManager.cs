@@ -132,7 +132,7 @@ public class AudioManager : MonoSingleton<AudioManager>
 		}
 	}
 
-	private static AudioSource CreateMusicAudioSourceForClip(Transform parent, AudioClip audioClip)
+	private static AudioSource CreateMusicAudioSourceForClip(Transform parent, AudioClip audioClip, bool loop)
 	{
 		var obj = new GameObject("Music Source");
 		obj.transform.parent = parent;
@@ -143,7 +143,7 @@ public class AudioManager : MonoSingleton<AudioManager>
 		AudioSource source = obj.AddComponent<AudioSource>();
 		source.clip = audioClip;
 		source.volume = MonoSingleton<AudioManager>.Instance.musicVolume;
-		source.loop = true;
+		source.loop = loop;
 
 		return source;
 	}
@@ -198,11 +198,11 @@ public class AudioManager : MonoSingleton<AudioManager>
 			// s fade completes. Only then does the new one start.
 			if (MonoSingleton<AudioManager>.Instance.currentMusicAudioSource != null)
 			{
-				MonoSingleton<AudioManager>.Instance.StartCoroutine(MonoSingleton<AudioManager>.Instance.FadeOutMusicAndPlayNew(CreateMusicAudioSourceForClip(MonoSingleton<AudioManager>.Instance.transform, clip), 2f));
+				MonoSingleton<AudioManager>.Instance.StartCoroutine(MonoSingleton<AudioManager>.Instance.FadeOutMusicAndPlayNew(CreateMusicAudioSourceForClip(MonoSingleton<AudioManager>.Instance.transform, clip, loop), 2f));
 			}
 			else
 			{
-				MonoSingleton<AudioManager>.Instance.currentMusicAudioSource = CreateMusicAudioSourceForClip(MonoSingleton<AudioManager>.Instance.transform, clip);
+				MonoSingleton<AudioManager>.Instance.currentMusicAudioSource = CreateMusicAudioSourceForClip(MonoSingleton<AudioManager>.Instance.transform, clip, loop);
 				// Reapplying both volumes pushes the saved music volume onto the new source.
 				AudioManager.SetSFXVolume(MonoSingleton<AudioManager>.Instance.sfxVolume);
 				AudioManager.SetMusicVolume(MonoSingleton<AudioManager>.Instance.musicVolume);

@@ -141,10 +141,10 @@ public class UIGameOverWinView : UINotificationView
 			{
 				value += Time.deltaTime/ 1f;
 				ObjectiveProgress.Value = Mathf.Lerp(0, progress, value);
-				// Only one star is lit per frame, so if the bar jumps past two stars in a single
-				// frame the second lights on a later frame; stars index both Stars and Missions,
-				// so each needs at least as many entries as stars reached.
-				if(ObjectiveProgress.Stars == star+1)
+				// Every star the bar has passed is lit, even when a long frame passes more than
+				// one; stars index both Stars and Missions, so each needs at least as many
+				// entries as stars reached.
+				while(ObjectiveProgress.Stars > star)
 				{
 					AudioManager.PlayUISFX("alrator_sfx_estrellas", 1f, 1f, false);
 					CurrentObjective.text = UserDataManager.Instance.CurrentLevel.Missions[star].GetDescription();

@@ -50,8 +50,10 @@ public class UIPauseView : UINotificationView
     {
         Debug.Log("timeScale res ::");
         GameManager.Instance.Playing = false;
-        // Restores speed before leaving, since the next scene would otherwise start frozen.
-        Time.timeScale = prevTimeScale;
+        // Restores speed before leaving, since the next scene would otherwise start frozen; normal
+        // speed if no nonzero scale was ever recorded.
+        if (prevTimeScale == 0) Time.timeScale = 1;
+        else Time.timeScale = prevTimeScale;
         Loader.GoBack();
     }
 

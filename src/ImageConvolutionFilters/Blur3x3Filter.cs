@@ -23,13 +23,13 @@ public class Blur3x3Filter : ConvolutionFilterBase
     }
 
     /// <summary>
-    /// The weights sum to 1.2, so with Factor 1 and Bias 0 each blurred pixel comes out about 20%
-    /// brighter than the average of its neighbours.
+    /// The pixel and its four side neighbours weigh 0.2 each; the weights sum to 1, so with Factor
+    /// 1 and Bias 0 the blur keeps the image's brightness.
     /// </summary>
     private float[,] filterMatrix = { 
                 {   0.0f,   0.2f,   0.0f   },
                 {   0.2f,   0.2f,   0.2f   },
-                {   0.0f,   0.2f,   0.2f   } 
+                {   0.0f,   0.2f,   0.0f   } 
     };
 
     public override float[,] FilterMatrix

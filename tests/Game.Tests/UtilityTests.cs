@@ -54,11 +54,11 @@ public class UtilityTests
 		{
 			pixels[i] = new Color(0.5f, 0.5f, 0.5f, 1f);
 		}
-		pixels[8] = Color.white;   // top right: weight 0.2; bottom left (0) weighs 0
+		pixels[5] = Color.white;   // right neighbour: weight 0.2; the corners weigh 0
 		image.SetPixels(pixels);
 		Color[] blurred = new ImageConvolutionFilters.Blur3x3Filter().Apply(image).GetPixels();
-		Assert.Equal(0.7f, blurred[4].r, 4);
-		Assert.Equal(1.2f, blurred[4].a, 4);
+		Assert.Equal(0.6f, blurred[4].r, 4);
+		Assert.Equal(1f, blurred[4].a, 4);
 		Assert.Equal(Color.clear, blurred[0]);
 		Assert.Equal(0.5f, image.GetPixels()[4].r);
 	}
