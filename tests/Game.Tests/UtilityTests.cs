@@ -17,6 +17,9 @@ public class UtilityTests
 		Assert.Equal("b", history.UnDo());
 		Assert.Equal("a", history.UnDo());
 		Assert.Null(history.UnDo());
+		// A new action leaves nothing to redo.
+		history.PushAction("c");
+		Assert.Null(history.ReDo());
 	}
 
 	[Fact]
@@ -51,11 +54,11 @@ public class UtilityTests
 		{
 			pixels[i] = new Color(0.5f, 0.5f, 0.5f, 1f);
 		}
-		pixels[8] = Color.white;   // top right: weight 0.2; bottom left (0) weighs 0
+		pixels[5] = Color.white;   // right neighbour: weight 0.2; the corners weigh 0
 		image.SetPixels(pixels);
 		Color[] blurred = new ImageConvolutionFilters.Blur3x3Filter().Apply(image).GetPixels();
-		Assert.Equal(0.7f, blurred[4].r, 4);
-		Assert.Equal(1.2f, blurred[4].a, 4);
+		Assert.Equal(0.6f, blurred[4].r, 4);
+		Assert.Equal(1f, blurred[4].a, 4);
 		Assert.Equal(Color.clear, blurred[0]);
 		Assert.Equal(0.5f, image.GetPixels()[4].r);
 	}
@@ -149,11 +152,16 @@ public class UtilityEngineTests
 	[Fact]
 	public void TableLookupsOfAMissingKeyOrLanguage()
 	{
+		// No table among the assets: reads give "".
+		StringTable.LoadDefault();
+		Assert.Equal("", StringTable.ReadString("nothing", SystemLanguage.English));
 		UtilityAssets.Register();
 		StringTable.LoadDefault();
 		Assert.Equal("Tienda", StringTable.ReadString("shop", SystemLanguage.Spanish));
 		Assert.Equal("", StringTable.ReadString("nothing", SystemLanguage.English));
 		Assert.Equal("Jugar", StringTable.ReadString("play", SystemLanguage.German));
+		StringTable.AddKey("added");
+		Assert.Equal("", StringTable.ReadString("added", SystemLanguage.German));
 		Assert.False(StringTable.Load(new TextAsset("not a table")));
 		Assert.Equal("Shop", StringTable.ReadString("shop", SystemLanguage.English));
 
@@ -242,7 +250,7 @@ public class UtilityEngineTests
 		TweenProbe tween = new GameObject("Tween").AddComponent<TweenProbe>();
 		tween.duration = 2f;
 		tween.startDelay = 0.5f;
-		tween.method = Tweener.Method.EaseOut;
+		tween._method = Tweener.Method.EaseOut;   // as the inspector sets it
 		tween.StartTween();
 		UnityPlayer.Run(0.4f);
 		Assert.Equal(0f, tween.value);
