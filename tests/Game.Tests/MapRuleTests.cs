@@ -72,7 +72,7 @@ public class MapRuleTests
 		GameProgress progress = managers.AddComponent<UserDataManager>().gameProgress;
 		MapScenes.Register();
 		AudioAssets.Register();
-		// The map's level data is static: another test's map may still be in it, with no file behind it.
+		// Another test's map may still be in the static level data, with no file behind it.
 		typeof(MapManager).GetField("levelsData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new List<MapLevelData>());
 		LoadMap();
 		// The map's level data is static: start from a deleted map.
