@@ -173,8 +173,8 @@ public class Garage : MonoBehaviour
 	{
 		// save the current paint color and active upgrade
 		var color = GameManager.car.color;
-		// Stored as text under "<name> color", e.g. "1.00, 0.50, 0.25".
-		PlayerPrefs.SetString( GameManager.car.name + " color", string.Format( "{0:0.00}, {1:0.00}, {2:0.00}", color.r, color.g, color.b ) );
+		// Stored as text under "<name> color", e.g. "1.00, 0.50, 0.25", in the invariant culture as Car reads it.
+		PlayerPrefs.SetString( GameManager.car.name + " color", string.Format( System.Globalization.CultureInfo.InvariantCulture, "{0:0.00}, {1:0.00}, {2:0.00}", color.r, color.g, color.b ) );
 		PlayerPrefs.SetInt( GameManager.car.name + " activeUpgrade", GameManager.car.activeUpgradeIndex );
 	}
 
