@@ -78,7 +78,7 @@ public class BushGenerator : MonoBehaviour
 			for (int i = 0; i < bushesPerTriangle; i++)
 			{
 				// randomly choose cell to draw
-				int cell = UnityEngine.Random.Range(0, 16);
+				int cell = UnityEngine.Random.Range(0, textureCellsX * textureCellsY);
 				
 				// v steps by three per triangle rather than per bush, so every bush of one
 				// triangle starts at the same centroid.
@@ -100,11 +100,11 @@ public class BushGenerator : MonoBehaviour
 						if ( distToRoad < roadDistance )	// if spline is closer than road distance, delete the bush
 						{
 							// Each road closer than roadDistance takes away 1, so a single near
-							// road already scales the bush to zero.
+							// road already scales the bush to zero, whatever roads come after it.
 							activeVal -= 1.0f;
 							enlargement = 0.0f;
 						}
-						else // otherwise, enlarge the bush by its distance from the road
+						else if ( activeVal > 0.0f ) // otherwise, enlarge the bush by its distance from the road
 							enlargement = distToRoad * (roadDistanceEnlargement * 0.01f); // convert to units
 					}
 				}

@@ -72,8 +72,13 @@ public class RenderHelperTests
 		Mesh quad = bushes.GetComponent<MeshFilter>().mesh;
 		UtilityTests.Near(new Vector3(1f, 0f, 1f), quad.vertices[3]);
 		Assert.Equal(new Vector2(0.5f, 1f), quad.uv2[2]);
+		// The default texture is one cell: the bush takes the whole of it.
+		Assert.Equal(new Vector2(1f, 1f), quad.uv[2]);
 
+		// A road beside it hides it, whatever road farther off comes after.
+		bushes.roadDistanceEnlargement = 10f;
 		bushes.roadSplines.Add(Road(new Vector3(-10f, 0f, 1f), new Vector3(10f, 0f, 1f)));
+		bushes.roadSplines.Add(Road(new Vector3(-10f, 0f, 50f), new Vector3(10f, 0f, 50f)));
 		bushes.CreateMesh();
 		Assert.Equal(Vector2.zero, bushes.GetComponent<MeshFilter>().mesh.uv2[2]);
 	}
