@@ -25,6 +25,8 @@ public class PoolManaged:OptimizedGameObject
 	/// </summary>
 	public void Despawn()
 	{
+		// A timed despawn still pending would otherwise take this instance back from its next spawn.
+		CancelInvoke("Despawn");
 		prefabPool.Despawn(this);
 	}
 	
@@ -113,6 +115,8 @@ public class PrefabPool
 	
 	public void Despawn(PoolManaged instance)
 	{
+		// Already back in the pool: listing it twice would hand it to two spawns.
+		if (!spawned.Contains(instance)) return;
 		if (instance.despawnDelegate != null) instance.despawnDelegate();
 		
 		// Re-parents under the manager so despawned objects do not follow or die with whatever

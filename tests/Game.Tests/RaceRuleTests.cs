@@ -169,11 +169,14 @@ public class RaceRuleTests
 		PoolManaged prop = pool.Spawn(propPrefab);
 		segment.spawnedObjectsList.Add(prop);
 		segment.laneHeightSegments[1].Add(new LaneHeightSegment(0, 1, 2));
+		// Thrown aside by a crash, it would go back by itself a second later.
+		prop.DespawnAfterSeconds(1f);
 
 		segment.cachedPoolManaged.Despawn();
 		Assert.False(prop.gameObject.activeSelf);
 		Assert.Empty(segment.spawnedObjectsList);
 		Assert.Equal(0f, segment.GetLaneHeight(1, 0.5f));
+		UnityPlayer.Run(1.1f);
 		// The next spawn reuses both instances, the prop without a new allocation.
 		Assert.Same(segment, pool.Spawn(segmentPrefab).GetComponent<TrackSegment>());
 		Assert.Same(prop, pool.Spawn(propPrefab));
