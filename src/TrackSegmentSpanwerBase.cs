@@ -294,7 +294,8 @@ public class TrackSegmentSpanwerBase : MonoBehaviour
             }
         }
 
-        newPosition = Matrix4x4.TRS(newPosition, rot, Vector3.one).MultiplyPoint3x4(new Vector3(lane, laneHeight, 0) + offset);
+        Matrix4x4 trackMatrix = Matrix4x4.TRS(newPosition, rot, Vector3.one);
+        newPosition = trackMatrix.MultiplyPoint3x4(new Vector3(lane, laneHeight, 0) + offset);
 
         //-------Establecemos la posicion y rotacion
 
@@ -305,16 +306,13 @@ public class TrackSegmentSpanwerBase : MonoBehaviour
             //----- validamos el espacio donde se instanciara y los demas espacios disponibles
             if (!spawnSpaceChecker.CanSpawnAtPosition(newPosition, trackSegment))
             {
-                // Fallback tries lanes -1, 0 and 1 in order, in raw units and not multiples of
-                // 1.25. If none fits, the loop exits with lane 2 and the last tried position.
-                lane = -1;
-                for (; lane < 2; lane++)
+                // Fallback tries the left, middle and right lanes in order, each measured from the
+                // track point. If none fits, the object stays in the right lane.
+                lane = -1.25f;
+                for (; lane < 2; lane += 1.25f)
                 {
 
-                    // newPosition is already in world space, so each retry transforms it a second
-                    // time and the offsets accumulate instead of being measured from the track
-                    // point.
-                    newPosition = Matrix4x4.TRS(newPosition, rot, Vector3.one).MultiplyPoint3x4(new Vector3(lane, laneHeight, 0) + offset);
+                    newPosition = trackMatrix.MultiplyPoint3x4(new Vector3(lane, laneHeight, 0) + offset);
                     if (spawnSpaceChecker.CanSpawnAtPosition(newPosition, trackSegment))
                     {
                         break;

@@ -183,6 +183,30 @@ public class RaceRuleTests
 		Assert.Equal(1, pool.InstancesForPrefab(propPrefab));
 	}
 
+	// Two props asked for the same spot: the second takes the first lane with room, one lane (1.25) to the left.
+	[Fact]
+	public void APropWithNoRoomInItsLaneTakesTheFirstFreeLane()
+	{
+		Fresh();
+		TrackSegment segment = Segment(new Vector3(0, 0, 40), 0);
+		segment.transform.position = new Vector3(10, 0, 0);
+		GameObject propPrefab = UnityPlayer.BuildAsset(delegate { return new GameObject("Prop"); });
+		propPrefab.AddComponent<PoolManaged>().poolName = "Props";
+		propPrefab.AddComponent<TrackSpawnSpaceCheck>();
+		PoolManager.CreatePool("Props").AllocateInstancesForPrefab(propPrefab, 2);
+		TrackSegmentSpawnerData.LaneSpawnData lane = new TrackSegmentSpawnerData.LaneSpawnData();
+		lane.prefab = propPrefab;
+		lane.count = 1;
+		lane.gapOffset = 20;
+		TrackSegmentSpawnerData spawner = new TrackSegmentSpawnerData();
+		spawner.laneSpawnData.Add(lane);
+		spawner.laneSpawnData.Add(lane);
+		new GameObject("Spawner").AddComponent<TrackSegmentSpanwerBase>().SpanwWithSpawner(segment, 0, spawner);
+		UnityPlayer.Frame();
+		Close(new Vector3(10, 0, 20), segment.spawnedObjectsList[0].transform.position);
+		Close(new Vector3(8.75f, 0, 20), segment.spawnedObjectsList[1].transform.position);
+	}
+
 	// A segment with one Bezier loft from its origin to connection, turning by turn degrees.
 	static TrackSegment Segment(Vector3 connection, float turn)
 	{
