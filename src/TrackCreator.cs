@@ -228,6 +228,7 @@ public class TrackCreator : OptimizedGameObject
 			savedTrackSegments[i].gameObject.SetActive(true);
 			trackSegments.Add(savedTrackSegments[i]);
 		}
+		previousTrackSegment = trackSegments[trackSegments.Count - 1];
 
 		this.currentEndPos = prevEndPos;
 		this.currentEndRot = prevEndRot;

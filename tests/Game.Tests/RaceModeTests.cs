@@ -184,6 +184,7 @@ public class RaceModeTests
 		Assert.True(Until(delegate { return !saved.Contains(track.trackSegments[track.trackSegments.Count - 1]); }, 10));
 		TrackSegment next = track.trackSegments[track.trackSegments.Count - 1];
 		Assert.True(Vector3.Distance(end, next.transform.position) < 0.01f, next.name + " at " + next.transform.position);
+		Assert.Same(next, saved[saved.Count - 1].nextTrackSegment);
 		Assert.DoesNotContain("Speed Strips", next.name);
 	}
 
