@@ -90,7 +90,8 @@ public class TrackSegmentSpawner : TrackSegmentSpanwerBase
         {
             Debug.Log(CarStatus.taskPrefabNamesDict.Count);
 
-            if (CarStatus.taskPrefabNamesDict.ContainsKey(taskType))
+            // A mission prefab that no spawner on this level places keeps the pick above.
+            if (CarStatus.taskPrefabNamesDict.ContainsKey(taskType) && levelSortedSpawners[currentLevel].dictionary.ContainsKey(CarStatus.taskPrefabNamesDict[taskType]))
             {
                 Debug.Log("mission spawner1 :: " + taskType);
 
@@ -99,8 +100,6 @@ public class TrackSegmentSpawner : TrackSegmentSpanwerBase
                 Debug.Log("mission spawner2 :: " + taskType);
 
 
-                // The mission prefab name must be used by at least one spawner on this level, or
-                // the lookup throws.
                 List<TrackSegmentSpawnerData> spawnerDatas = levelSortedSpawners[currentLevel].dictionary[key];
 
                 Debug.Log("mission spawner3 :: " + taskType);

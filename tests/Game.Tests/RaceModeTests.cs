@@ -259,6 +259,22 @@ public class RaceModeTests
 		}
 	}
 
+	// Level 1's mission (run meters) has no prefab a spawner places: with its chance on, the road still goes on, each
+	// segment spawned on and starting where the last one ends.
+	[Fact]
+	public void AMissionWhosePrefabNoSpawnerPlacesLeavesTheRoadAsItWas()
+	{
+		Race(1, Done);
+		MonoSingleton<MissionManager>.Instance.CurrentMissions[0].increaseChance = 100;
+		HostRun.Play("wait 8");
+		List<TrackSegment> segments = GameManager.trackCreator.trackSegments;
+		for (int i = 1; i < segments.Count; i++)
+		{
+			Assert.Equal(segments[i - 1].trackStartDistance + segments[i - 1].GetLength(0), segments[i].trackStartDistance, 2);
+		}
+		Assert.NotEmpty(segments[segments.Count - 1].spawnedObjectsList);
+	}
+
 	// Level 2 (its coin mission keeps the runner at the rival's pace; level 1's third one would speed it past) with the
 	// battle's mode set and the runner kept immune, as by a power-up, so the drops it meets are smashed; returns once
 	// the rival is spawned.
