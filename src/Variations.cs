@@ -19,7 +19,7 @@ public class Variations : MonoBehaviour
                 variationRoots[i].SetActive(false);
             }
 
-            variation = 0;
+            variation = Random.Range(0, variationRoots.Length);
             // Clamping keeps the index valid for any non-empty array, even a single root.
             variation = Mathf.Min(variation, variationRoots.Length - 1);
             // All roots are switched off first, so exactly one stays active after this.

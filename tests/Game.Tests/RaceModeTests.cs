@@ -38,6 +38,8 @@ public class RaceModeTests
 	public void TheChaseCameraFollowsTheRunnerInItsEnvironmentsLightAndMusic()
 	{
 		Car car = Race(1, Done);
+		// Kept going through whatever the road puts in its lane, as by a power-up.
+		car.immunity = 200;
 		Transform camera = GameManager.gameCamera.transform;
 		Vector3 start = car.cachedTransform.position;
 		HostRun.Play("wait 4");

@@ -135,8 +135,8 @@ public class RenderHelperTests
 			go.AddComponent<Variations>().variationRoots = new GameObject[] { Build.Object("Low", go.transform), Build.Object("High", go.transform) };
 		}));
 		PoolManaged barricade = pool.Spawn();
-		Assert.True(barricade.transform.Find("Low").gameObject.activeSelf);
-		Assert.False(barricade.transform.Find("High").gameObject.activeSelf);
+		GameObject low = barricade.transform.Find("Low").gameObject, high = barricade.transform.Find("High").gameObject;
+		Assert.NotEqual(low.activeSelf, high.activeSelf);
 		GameObject light = barricade.transform.Find("Light").gameObject;
 		bool on = false, off = false;
 		for (int i = 0; i < 150; i++)
@@ -150,6 +150,16 @@ public class RenderHelperTests
 		barricade.GetComponent<CrashableObstacle>().crashed = true;
 		barricade.Despawn();
 		Assert.False(pool.Spawn().GetComponent<CrashableObstacle>().crashed);
+		// Spawned again and again, it shows each of its variations.
+		bool lowShown = low.activeSelf, highShown = high.activeSelf;
+		for (int i = 0; i < 8; i++)
+		{
+			barricade.Despawn();
+			pool.Spawn();
+			lowShown |= low.activeSelf;
+			highShown |= high.activeSelf;
+		}
+		Assert.True(lowShown && highShown);
 	}
 
 	[Fact]
