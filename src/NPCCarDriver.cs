@@ -89,8 +89,9 @@ public class NPCCarDriver : OptimizedGameObject
 
 		if(car.direction == ENPCCarDirection.Forward)
 		{
-			// Within range the car becomes collidable but kinematic and eases to its top speed.
-			if(car.totalDistance - GameManager.car.totalDistance < GameManager.settings.npcBWCarActivationDistance)
+			// Within range the car becomes collidable but kinematic and eases to its top speed, once
+			// per spawn (the spawn leaves its body non-kinematic), so braking for an obstacle holds.
+			if(car.totalDistance - GameManager.car.totalDistance < GameManager.settings.npcBWCarActivationDistance && !car.GetComponentInChildren<Rigidbody>().isKinematic)
 			{
 				car.GetComponentInChildren<Collider>().enabled = true;
 				car.GetComponentInChildren<Rigidbody>().isKinematic = true;
@@ -104,15 +105,15 @@ public class NPCCarDriver : OptimizedGameObject
 		}
 		else
 		{
-			if(car.totalDistance - GameManager.car.totalDistance < GameManager.settings.npcFWCarActivationDistance)
+			if(car.totalDistance - GameManager.car.totalDistance < GameManager.settings.npcFWCarActivationDistance && !car.GetComponentInChildren<Rigidbody>().isKinematic)
 			{
 				car.GetComponentInChildren<Collider>().enabled = true;
 				car.GetComponentInChildren<Rigidbody>().isKinematic = true;
 				speed.SetTargetVale(car.GetMaxSpeed(), 0);
 			}
-			// Honks once while 0 to 15 units ahead of the player; the sound is chosen by the
+			// Honks once while 3 to 15 units ahead of the player; the sound is chosen by the
 			// parent's name, and other names stay silent.
-			if(car.totalDistance - GameManager.car.totalDistance < 15 && car.totalDistance - GameManager.car.totalDistance > 0 && !claxonEnabled)
+			if(car.totalDistance - GameManager.car.totalDistance < 15 && car.totalDistance - GameManager.car.totalDistance > CAR_DISTANCE_OFFSET && !claxonEnabled)
 			{
 				claxonEnabled = true;
 				switch(transform.parent.name)

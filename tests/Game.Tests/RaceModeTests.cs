@@ -277,6 +277,48 @@ public class RaceModeTests
 		Assert.NotEmpty(segments[segments.Count - 1].spawnedObjectsList);
 	}
 
+	// A car ahead honks as the runner comes up, and only once: not again as the runner draws level with it.
+	[Fact]
+	public void ATrafficCarHonksOnceAsTheRunnerComesUp()
+	{
+		Car car = Race(1, Done);
+		// The parked car the road puts in the runner's lane is smashed on the way, as by a power-up.
+		car.immunity = 200;
+		NPCCar jetta = Jetta(car);
+		Assert.True(Until(delegate { return jetta.totalDistance - car.totalDistance < 14; }, 5));
+		AudioSource horn = jetta.GetComponent<AudioSource>();
+		Assert.True(horn.isPlaying);
+		Assert.True(Until(delegate { return jetta.totalDistance - car.totalDistance < 1; }, 5));
+		Assert.False(horn.isPlaying);
+	}
+
+	// A car under way whose ray meets an obstacle brakes to a stop, and stays braked once the obstacle is gone.
+	[Fact]
+	public void ATrafficCarBrakesForAnObstacleAhead()
+	{
+		NPCCar jetta = Jetta(Race(1, Done));
+		HostRun.Play("wait 1");
+		Assert.True(jetta.speed > 7);
+		Transform driver = jetta.GetComponentInChildren<NPCCarDriver>().transform;
+		GameObject obstacle = new GameObject("Obstacle");
+		obstacle.tag = "Hit";
+		obstacle.AddComponent<BoxCollider>();
+		obstacle.transform.position = driver.position + driver.forward * 0.8f;
+		UnityPlayer.Frame();
+		obstacle.SetActive(false);
+		HostRun.Play("wait 1");
+		Assert.True(jetta.speed < 1, "speed " + jetta.speed);
+	}
+
+	// A Jetta (it drives the runner's way, slower) placed as a spawner places it: 22 m ahead, in the left lane.
+	static NPCCar Jetta(Car car)
+	{
+		NPCCar jetta = PoolManager.SpawnPrefabWithName("Jetta").GetComponent<NPCCar>();
+		TrackSegment at = car.currentTrackSegment;
+		jetta.GetComponent<TrackLocationTracker>().SetLocation(at, 0, (car.distance + 22) / at.GetLength(0), -1);
+		return jetta;
+	}
+
 	// Level 2 (its coin mission keeps the runner at the rival's pace; level 1's third one would speed it past) with the
 	// battle's mode set and the runner kept immune, as by a power-up, so the drops it meets are smashed; returns once
 	// the rival is spawned.
