@@ -178,12 +178,12 @@ public class NPCCar : BaseCar
 				return;
 			}
 			currentTrackSegment = GameManager.trackCreator.GetPreviousTrackSegment(currentTrackSegment);
-			distance += currentTrackSegment.GetLength(currentLoftIndex);
 			if(currentTrackSegment == null)
 			{
 				cachedPoolManaged.Despawn();
 				return;
 			}
+			distance += currentTrackSegment.GetLength(currentLoftIndex);
 			// An Orange segment ends the run for a car moving toward the track start.
 			if(currentTrackSegment.type == ETrackSegmentType.Orange)
 			{

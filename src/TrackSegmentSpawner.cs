@@ -181,7 +181,7 @@ public class TrackSegmentSpawner : TrackSegmentSpanwerBase
                 }
 
                 // Level up if currentSpawnCount has reached constant
-                if (spawnCount > segmentCountForLevelingUp && currentLevel < MonoSingleton<UserDataManager>.Instance.CurrentLevel.MaxLevelDificulty)
+                if (spawnCount >= segmentCountForLevelingUp && currentLevel < MonoSingleton<UserDataManager>.Instance.CurrentLevel.MaxLevelDificulty)
                 {
                     currentLevel++;
                     spawnCount = 0;
