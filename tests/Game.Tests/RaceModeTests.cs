@@ -50,6 +50,8 @@ public class RaceModeTests
 			System.Globalization.CultureInfo.CurrentCulture = culture;
 		}
 		Assert.Equal(Color.white, car.color);
+		// Kept going through whatever the road puts in its lane, as by a power-up.
+		car.immunity = 200;
 		Transform camera = GameManager.gameCamera.transform;
 		Vector3 start = car.cachedTransform.position;
 		HostRun.Play("wait 4");
@@ -213,6 +215,7 @@ public class RaceModeTests
 		Assert.True(Until(delegate { return !saved.Contains(track.trackSegments[track.trackSegments.Count - 1]); }, 10));
 		TrackSegment next = track.trackSegments[track.trackSegments.Count - 1];
 		Assert.True(Vector3.Distance(end, next.transform.position) < 0.01f, next.name + " at " + next.transform.position);
+		Assert.Same(next, saved[saved.Count - 1].nextTrackSegment);
 		Assert.DoesNotContain("Speed Strips", next.name);
 	}
 
@@ -329,6 +332,64 @@ public class RaceModeTests
 		Assert.True(Until(delegate { return !coin.gameObject.activeSelf; }, 2));
 		Assert.Same(coin, pool.Spawn(RacePrefabs.Coin));
 		Assert.Equal(RacePrefabs.Coin.layer, coin.gameObject.layer);
+	}
+
+	// Level 1's mission (run meters) has no prefab a spawner places: with its chance on, the road still goes on, each
+	// segment spawned on and starting where the last one ends.
+	[Fact]
+	public void AMissionWhosePrefabNoSpawnerPlacesLeavesTheRoadAsItWas()
+	{
+		Race(1, Done);
+		MonoSingleton<MissionManager>.Instance.CurrentMissions[0].increaseChance = 100;
+		HostRun.Play("wait 8");
+		List<TrackSegment> segments = GameManager.trackCreator.trackSegments;
+		for (int i = 1; i < segments.Count; i++)
+		{
+			Assert.Equal(segments[i - 1].trackStartDistance + segments[i - 1].GetLength(0), segments[i].trackStartDistance, 2);
+		}
+		Assert.NotEmpty(segments[segments.Count - 1].spawnedObjectsList);
+	}
+
+	// A car ahead honks as the runner comes up, and only once: not again as the runner draws level with it.
+	[Fact]
+	public void ATrafficCarHonksOnceAsTheRunnerComesUp()
+	{
+		Car car = Race(1, Done);
+		// The parked car the road puts in the runner's lane is smashed on the way, as by a power-up.
+		car.immunity = 200;
+		NPCCar jetta = Jetta(car);
+		Assert.True(Until(delegate { return jetta.totalDistance - car.totalDistance < 14; }, 5));
+		AudioSource horn = jetta.GetComponent<AudioSource>();
+		Assert.True(horn.isPlaying);
+		Assert.True(Until(delegate { return jetta.totalDistance - car.totalDistance < 1; }, 5));
+		Assert.False(horn.isPlaying);
+	}
+
+	// A car under way whose ray meets an obstacle brakes to a stop, and stays braked once the obstacle is gone.
+	[Fact]
+	public void ATrafficCarBrakesForAnObstacleAhead()
+	{
+		NPCCar jetta = Jetta(Race(1, Done));
+		HostRun.Play("wait 1");
+		Assert.True(jetta.speed > 7);
+		Transform driver = jetta.GetComponentInChildren<NPCCarDriver>().transform;
+		GameObject obstacle = new GameObject("Obstacle");
+		obstacle.tag = "Hit";
+		obstacle.AddComponent<BoxCollider>();
+		obstacle.transform.position = driver.position + driver.forward * 0.8f;
+		UnityPlayer.Frame();
+		obstacle.SetActive(false);
+		HostRun.Play("wait 1");
+		Assert.True(jetta.speed < 1, "speed " + jetta.speed);
+	}
+
+	// A Jetta (it drives the runner's way, slower) placed as a spawner places it: 22 m ahead, in the left lane.
+	static NPCCar Jetta(Car car)
+	{
+		NPCCar jetta = PoolManager.SpawnPrefabWithName("Jetta").GetComponent<NPCCar>();
+		TrackSegment at = car.currentTrackSegment;
+		jetta.GetComponent<TrackLocationTracker>().SetLocation(at, 0, (car.distance + 22) / at.GetLength(0), -1);
+		return jetta;
 	}
 
 	// Level 2 (its coin mission keeps the runner at the rival's pace; level 1's third one would speed it past) with the

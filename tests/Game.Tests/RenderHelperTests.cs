@@ -72,8 +72,13 @@ public class RenderHelperTests
 		Mesh quad = bushes.GetComponent<MeshFilter>().mesh;
 		UtilityTests.Near(new Vector3(1f, 0f, 1f), quad.vertices[3]);
 		Assert.Equal(new Vector2(0.5f, 1f), quad.uv2[2]);
+		// The default texture is one cell: the bush takes the whole of it.
+		Assert.Equal(new Vector2(1f, 1f), quad.uv[2]);
 
+		// A road beside it hides it, whatever road farther off comes after.
+		bushes.roadDistanceEnlargement = 10f;
 		bushes.roadSplines.Add(Road(new Vector3(-10f, 0f, 1f), new Vector3(10f, 0f, 1f)));
+		bushes.roadSplines.Add(Road(new Vector3(-10f, 0f, 50f), new Vector3(10f, 0f, 50f)));
 		bushes.CreateMesh();
 		Assert.Equal(Vector2.zero, bushes.GetComponent<MeshFilter>().mesh.uv2[2]);
 	}
@@ -130,8 +135,8 @@ public class RenderHelperTests
 			go.AddComponent<Variations>().variationRoots = new GameObject[] { Build.Object("Low", go.transform), Build.Object("High", go.transform) };
 		}));
 		PoolManaged barricade = pool.Spawn();
-		Assert.True(barricade.transform.Find("Low").gameObject.activeSelf);
-		Assert.False(barricade.transform.Find("High").gameObject.activeSelf);
+		GameObject low = barricade.transform.Find("Low").gameObject, high = barricade.transform.Find("High").gameObject;
+		Assert.NotEqual(low.activeSelf, high.activeSelf);
 		GameObject light = barricade.transform.Find("Light").gameObject;
 		bool on = false, off = false;
 		for (int i = 0; i < 150; i++)
@@ -145,6 +150,16 @@ public class RenderHelperTests
 		barricade.GetComponent<CrashableObstacle>().crashed = true;
 		barricade.Despawn();
 		Assert.False(pool.Spawn().GetComponent<CrashableObstacle>().crashed);
+		// Spawned again and again, it shows each of its variations.
+		bool lowShown = low.activeSelf, highShown = high.activeSelf;
+		for (int i = 0; i < 8; i++)
+		{
+			barricade.Despawn();
+			pool.Spawn();
+			lowShown |= low.activeSelf;
+			highShown |= high.activeSelf;
+		}
+		Assert.True(lowShown && highShown);
 	}
 
 	[Fact]
