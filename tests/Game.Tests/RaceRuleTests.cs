@@ -183,7 +183,8 @@ public class RaceRuleTests
 		Assert.Equal(1, pool.InstancesForPrefab(propPrefab));
 	}
 
-	// Two props asked for the same spot: the second takes the first lane with room, one lane (1.25) to the left.
+	// Three props asked for the same spot: each later one takes the first lane with room, the left (1.25 aside) then the
+	// right, each measured from the track point.
 	[Fact]
 	public void APropWithNoRoomInItsLaneTakesTheFirstFreeLane()
 	{
@@ -193,7 +194,7 @@ public class RaceRuleTests
 		GameObject propPrefab = UnityPlayer.BuildAsset(delegate { return new GameObject("Prop"); });
 		propPrefab.AddComponent<PoolManaged>().poolName = "Props";
 		propPrefab.AddComponent<TrackSpawnSpaceCheck>();
-		PoolManager.CreatePool("Props").AllocateInstancesForPrefab(propPrefab, 2);
+		PoolManager.CreatePool("Props").AllocateInstancesForPrefab(propPrefab, 3);
 		TrackSegmentSpawnerData.LaneSpawnData lane = new TrackSegmentSpawnerData.LaneSpawnData();
 		lane.prefab = propPrefab;
 		lane.count = 1;
@@ -201,10 +202,12 @@ public class RaceRuleTests
 		TrackSegmentSpawnerData spawner = new TrackSegmentSpawnerData();
 		spawner.laneSpawnData.Add(lane);
 		spawner.laneSpawnData.Add(lane);
+		spawner.laneSpawnData.Add(lane);
 		new GameObject("Spawner").AddComponent<TrackSegmentSpanwerBase>().SpanwWithSpawner(segment, 0, spawner);
 		UnityPlayer.Frame();
 		Close(new Vector3(10, 0, 20), segment.spawnedObjectsList[0].transform.position);
 		Close(new Vector3(8.75f, 0, 20), segment.spawnedObjectsList[1].transform.position);
+		Close(new Vector3(11.25f, 0, 20), segment.spawnedObjectsList[2].transform.position);
 	}
 
 	// A segment with one Bezier loft from its origin to connection, turning by turn degrees.
