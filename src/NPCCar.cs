@@ -130,6 +130,9 @@ public class NPCCar : BaseCar
 				cachedPoolManaged.Despawn();
 				return;
 			}
+			// Carries the overshoot into the next segment, measured on the loft the car was on; 43
+			// on a 40-unit segment leaves 3.
+			distance %= currentTrackSegment.GetLength(currentLoftIndex);
 			currentLoftIndex = 0;
 			currentLoftSwapped = false;
 			// The last segment has no next one, so the car leaves here.
@@ -138,9 +141,6 @@ public class NPCCar : BaseCar
 				cachedPoolManaged.Despawn();
 				return;
 			}
-			// Carries the overshoot into the next segment, measured on loft 0 since the index was
-			// just reset; 43 on a 40-unit segment leaves 3.
-			distance %= currentTrackSegment.GetLength(currentLoftIndex);
 			currentTrackSegment = GameManager.trackCreator.GetNextTrackSegment(currentTrackSegment);
 		}
 		float dist = distance / currentTrackSegment.GetLength(currentLoftIndex);
