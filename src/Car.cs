@@ -25,8 +25,8 @@ public class Car : BaseCar
 		// Out-of-range indices are clamped to the first or last costume, so Load never indexes
 		// past the names array.
 		index = Mathf.Clamp(index, 0, Car.alratorNames.Length - 1);
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Characters/" + Car.alratorNames[index], typeof(GameObject))) as GameObject;
-		Car car = gameObject.GetComponent<Car>();
+		GameObject carObject = UnityEngine.Object.Instantiate(Resources.Load("Characters/" + Car.alratorNames[index], typeof(GameObject))) as GameObject;
+		Car car = carObject.GetComponent<Car>();
 		// The instance is renamed to the bare costume name because index(Car) looks it up by name.
 		// A "(Clone)" suffix would make it return -1.
 		car.name = Car.alratorNames[index];
@@ -606,14 +606,14 @@ public class Car : BaseCar
 		}
 	}
 
-	private bool AddNearObstacleUnit(string obstacle, GameObject obj)
+	private bool AddNearObstacleUnit(string obstacle, GameObject obstacleObject)
 	{
 		switch (MonoSingleton<MissionManager>.Instance.CurrentMissions[0].Type)
 		{
 		case TaskType.nearMissJettas:
 			if (obstacle == "Jetta")
 			{
-                AudioManager.PlaySFX("alrator_sfx_jetta", obj, 0.5f, 1f, 0f, false);
+                AudioManager.PlaySFX("alrator_sfx_jetta", obstacleObject, 0.5f, 1f, 0f, false);
 				UserDataManager.globalTriggerData.nearMissJetta++;
 				MonoSingleton<MissionManager>.Instance.UpdateCompletionStatus();
 				return true;
@@ -622,7 +622,7 @@ public class Car : BaseCar
 		case TaskType.nearMissVochos:
 			if (obstacle == "Vocho")
 			{
-                AudioManager.PlaySFX("alrator_sfx_vocho", obj, 0.5f, 1f, 0f, false);
+                AudioManager.PlaySFX("alrator_sfx_vocho", obstacleObject, 0.5f, 1f, 0f, false);
 				UserDataManager.globalTriggerData.nearMissVocho++;
 				MonoSingleton<MissionManager>.Instance.UpdateCompletionStatus();
 				return true;
@@ -631,7 +631,7 @@ public class Car : BaseCar
 		case TaskType.nearMissPeseros:
 			if (obstacle == "Pesero")
 			{
-                AudioManager.PlaySFX("alrator_sfx_pesero", obj, 0.5f, 1f, 0f, false);
+                AudioManager.PlaySFX("alrator_sfx_pesero", obstacleObject, 0.5f, 1f, 0f, false);
 				UserDataManager.globalTriggerData.nearMissPesero++;
 				MonoSingleton<MissionManager>.Instance.UpdateCompletionStatus();
 				Debug.Log("near miss pesero " + UserDataManager.globalTriggerData.nearMissPesero);
@@ -712,23 +712,23 @@ public class Car : BaseCar
 		float lateralOffset = this.lane.value;
 		for (int i = 0; i < this.nearObstacles.Count; i++)
 		{
-			Transform transform;
+			Transform obstacleTransform;
 			if (this.nearObstacles[i].CompareTag("NPCCar"))
 			{
 				// NPC cars are measured from their "Position" child rather than their root
 				// transform.
-				transform = this.nearObstacles[i].transform.Find("Position").transform;
+				obstacleTransform = this.nearObstacles[i].transform.Find("Position").transform;
 			}
 			else
 			{
-				transform = this.nearObstacles[i].transform;
+				obstacleTransform = this.nearObstacles[i].transform;
 			}
 			// The lateral offset is measured in carChild space. Only obstacles within ±0.3
 			// sideways and between 0.1 and 7 units away count as a near miss.
-			lateralOffset = this.carChild.InverseTransformPoint(transform.position).x;
+			lateralOffset = this.carChild.InverseTransformPoint(obstacleTransform.position).x;
 			if (lateralOffset > -0.3f && lateralOffset < 0.3f)
 			{
-				float obstacleDistance = Vector3.Distance(transform.position, this.stuntTransform.position);
+				float obstacleDistance = Vector3.Distance(obstacleTransform.position, this.stuntTransform.position);
 				if (obstacleDistance > Car.CRASH_FILL_BASE && obstacleDistance < 7f)
 				{
 					this.VocesEsquivar();
