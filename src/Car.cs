@@ -709,7 +709,7 @@ public class Car : BaseCar
 	private void CheckNearMiss()
 	{
 		this.GatherNearObstacles();
-		float lateralOffset = this.lane.value;
+		float lateralOffset;
 		for (int i = 0; i < this.nearObstacles.Count; i++)
 		{
 			Transform obstacleTransform;
