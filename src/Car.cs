@@ -174,50 +174,50 @@ public class Car : BaseCar
 		this.anim.SetBool("saludar", true);
 		if (base.name.Contains("Bombero"))
 		{
-			AudioManager.PlaySFX("alrator_voces_bombero", this.stuntTransform.gameObject, 1f, 1f, Car.CRASH_FILL_BASE, false);
+			AudioManager.PlaySFX("alrator_voces_bombero", this.stuntTransform.gameObject, 1f, 1f, 0.1f, false);
 			return;
 		}
 		if (base.name.Contains("Charro"))
 		{
-			AudioManager.PlaySFX("alrator_voces_charro", this.stuntTransform.gameObject, 1f, 1f, Car.CRASH_FILL_BASE, false);
+			AudioManager.PlaySFX("alrator_voces_charro", this.stuntTransform.gameObject, 1f, 1f, 0.1f, false);
 			return;
 		}
 		if (base.name.Contains("Corredor"))
 		{
-			AudioManager.PlaySFX("alrator_voces_corredor", this.stuntTransform.gameObject, 1f, 1f, Car.CRASH_FILL_BASE, false);
+			AudioManager.PlaySFX("alrator_voces_corredor", this.stuntTransform.gameObject, 1f, 1f, 0.1f, false);
 			return;
 		}
 		if (base.name.Contains("Santa"))
 		{
-			AudioManager.PlaySFX("alrator_voces_santa", this.stuntTransform.gameObject, 1f, 1f, Car.CRASH_FILL_BASE, false);
+			AudioManager.PlaySFX("alrator_voces_santa", this.stuntTransform.gameObject, 1f, 1f, 0.1f, false);
 			return;
 		}
 		if (base.name.Contains("Cupido"))
 		{
-			AudioManager.PlaySFX("alrator_voces_cupido", this.stuntTransform.gameObject, 1f, 1f, Car.CRASH_FILL_BASE, false);
+			AudioManager.PlaySFX("alrator_voces_cupido", this.stuntTransform.gameObject, 1f, 1f, 0.1f, false);
 			return;
 		}
 		if (base.name.Contains("AlratorAstronauta"))
 		{
-			AudioManager.PlaySFX("voice_startAstronaut", this.stuntTransform.gameObject, 1f, 1f, Car.CRASH_FILL_BASE, false);
+			AudioManager.PlaySFX("voice_startAstronaut", this.stuntTransform.gameObject, 1f, 1f, 0.1f, false);
 			return;
 		}
 		if (base.name.Contains("AlratorAzteca"))
 		{
-			AudioManager.PlaySFX("voice_startAztec", this.stuntTransform.gameObject, 1f, 1f, Car.CRASH_FILL_BASE, false);
+			AudioManager.PlaySFX("voice_startAztec", this.stuntTransform.gameObject, 1f, 1f, 0.1f, false);
 			return;
 		}
 		if (base.name.Contains("AlratorHuichol"))
 		{
-			AudioManager.PlaySFX("voice_startTipico", this.stuntTransform.gameObject, 1f, 1f, Car.CRASH_FILL_BASE, false);
+			AudioManager.PlaySFX("voice_startTipico", this.stuntTransform.gameObject, 1f, 1f, 0.1f, false);
 			return;
 		}
 		if (base.name.Contains("AlratorSamurai"))
 		{
-			AudioManager.PlaySFX("voice_activateSamurai", this.stuntTransform.gameObject, 1f, 1f, Car.CRASH_FILL_BASE, false);
+			AudioManager.PlaySFX("voice_activateSamurai", this.stuntTransform.gameObject, 1f, 1f, 0.1f, false);
 			return;
 		}
-		AudioManager.PlaySFX("alrator_voces_normal", this.stuntTransform.gameObject, 1f, 1f, Car.CRASH_FILL_BASE, false);
+		AudioManager.PlaySFX("alrator_voces_normal", this.stuntTransform.gameObject, 1f, 1f, 0.1f, false);
 	}
 
 	private void VocesEsquivar()
@@ -259,9 +259,8 @@ public class Car : BaseCar
 
 	private void WaveOnExtit()
 	{
-		// The shared constant MAGNET_DURATION_BASE (10) is used here as the starting speed after
-		// the wave.
-		this.speed = Car.MAGNET_DURATION_BASE;
+		// The starting speed after the wave is 10.
+		this.speed = 10f;
 		this.maxSpeed = MonoSingleton<UserDataManager>.Instance.CurrentLevel.MaxLevelSpeed;
 	}
 
@@ -414,7 +413,7 @@ public class Car : BaseCar
 		{
 			// t * 10 % 2 switches every 0.1 s, so the renderers alternate 0.1 s hidden and 0.1 s
 			// shown, starting hidden.
-			if (t * Car.MAGNET_DURATION_BASE % 2f < 1f)
+			if (t * 10f % 2f < 1f)
 			{
 				this.renderersActive = false;
 			}
@@ -434,7 +433,7 @@ public class Car : BaseCar
 	{
 		this.speed = Mathf.SmoothDamp(this.speed, this.maxSpeed, ref this.speedVel, this.acceleration);
 		// Boost adds up to 10 units on top of base speed, and the total is capped at 45.
-		this.totalSpeed = Mathf.Min(this.speed + this.boost.value * Car.MAGNET_DURATION_BASE, 45f);
+		this.totalSpeed = Mathf.Min(this.speed + this.boost.value * 10f, 45f);
 		this.distance += this.totalSpeed * Time.deltaTime;
 		this.totalDistance += this.totalSpeed * Time.deltaTime;
 		MonoSingleton<UserDataManager>.Instance.gameProgress.distance = (int)this.totalDistance;
@@ -536,12 +535,12 @@ public class Car : BaseCar
 		// Yaw is recorded before the slerp so the per-frame change in heading can drive
 		// trackDrift. The change is doubled and smoothed at rate 10 per second.
 		this.cachedTransform.rotation = Quaternion.Slerp(this.cachedTransform.rotation, aheadRotation, Time.deltaTime * 5f);
-		this.trackDrift = Mathf.LerpAngle(this.trackDrift, (this.cachedTransform.eulerAngles.y - previousYaw) * 2f, Time.deltaTime * Car.MAGNET_DURATION_BASE);
+		this.trackDrift = Mathf.LerpAngle(this.trackDrift, (this.cachedTransform.eulerAngles.y - previousYaw) * 2f, Time.deltaTime * 10f);
 		Shader.SetGlobalFloat("_Distance", this.totalDistance);
 		// The loft swaps only inside the window from splitPoint to splitPoint + 0.1, only once per
 		// segment, and only when the lane target is exactly 1. After the swap, segments ahead are
 		// rebuilt to follow loft 1.
-		if (this.currentTrackSegment.type == ETrackSegmentType.Split && (alpha > this.currentTrackSegment.splitPoint && alpha < this.currentTrackSegment.splitPoint + Car.CRASH_FILL_BASE) && !this.currentLoftSwapped && this.lane.targetValue == 1f)
+		if (this.currentTrackSegment.type == ETrackSegmentType.Split && (alpha > this.currentTrackSegment.splitPoint && alpha < this.currentTrackSegment.splitPoint + 0.1f) && !this.currentLoftSwapped && this.lane.targetValue == 1f)
 		{
 			this.currentLoftSwapped = true;
 			this.currentLoftIndex = 1;
@@ -729,7 +728,7 @@ public class Car : BaseCar
 			if (lateralOffset > -0.3f && lateralOffset < 0.3f)
 			{
 				float obstacleDistance = Vector3.Distance(obstacleTransform.position, this.stuntTransform.position);
-				if (obstacleDistance > Car.CRASH_FILL_BASE && obstacleDistance < 7f)
+				if (obstacleDistance > 0.1f && obstacleDistance < 7f)
 				{
 					this.VocesEsquivar();
 					// The loop stops after the first obstacle that counts toward the current
@@ -754,7 +753,7 @@ public class Car : BaseCar
 			// Obstacles within 10 units that are in front of the stunt transform (local z > 0.3)
 			// are gathered. The list is cleared on entry, so the else branch finds nothing to
 			// remove.
-			if (Vector3.Distance(poolManaged.cachedTransform.position, this.stuntTransform.position) < Car.MAGNET_DURATION_BASE && z > 0.3)
+			if (Vector3.Distance(poolManaged.cachedTransform.position, this.stuntTransform.position) < 10f && z > 0.3)
 			{
 				if (!this.nearObstacles.Contains(poolManaged) && (poolManaged.CompareTag("PhysicsGroup") || poolManaged.CompareTag("NPCCar")))
 				{
@@ -1231,7 +1230,7 @@ public class Car : BaseCar
 		// The slide lasts 1 s unless a jump or the timer ends it. The FOV kick is reset after
 		// 0.125 s.
 		this.slideTime = 1f;
-		AlratorCamera.miniCrashFOV.targetValue = Car.MAGNET_DURATION_BASE;
+		AlratorCamera.miniCrashFOV.targetValue = 10f;
 		AlratorCamera.miniCrashFOV.smoothTime = LANE_SWICTH_DURATION;
 		base.Invoke("ResetZoom", 0.125f);
 		this.prevSlidePos = this.stuntTransform.position;
