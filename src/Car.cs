@@ -1338,19 +1338,19 @@ public class Car : BaseCar
 		"AlratorSamurai"
 	};
 
-	public static float shieldDuration = 5f;
+	public static float shieldDuration = Car.SHIELD_DURATION_BASE;
 
-	public static float magnetDuration = 10f;
+	public static float magnetDuration = Car.MAGNET_DURATION_BASE;
 
-	public static float crashModeDuration = 7f;
+	public static float crashModeDuration = Car.CRASH_MODE_DURATION_BASE;
 
-	public static float crashFill = 0.1f;
+	public static float crashFill = Car.CRASH_FILL_BASE;
 
 	public static float bonusGameFindChance = 0f;
 
 	public static float freeRevives = 0f;
 
-	public static float multiplier = 1f;
+	public static float multiplier = Car.MULTIPLIER_BASE;
 
 	private bool updateTrackPositionOnStunt = true;
 
