@@ -1244,9 +1244,8 @@ public class Car : BaseCar
 		yield return new WaitForSeconds(0.2f);
 		AudioManager.PlaySFX("alrator_sfx_barrida", this.stuntTransform.gameObject, 0.9f, 1f, 0f, false);
 		this.barrer.SetActive(true);
-		Vector3 size = new Vector3(0.5f, 0.4f, 0.6f);
 		BoxCollider boxCollider = base.GetComponentInChildren<BoxCollider>();
-		boxCollider.size = size;
+		boxCollider.size = new Vector3(0.5f, 0.4f, 0.6f);
 		boxCollider.center = new Vector3(0f, 0.4f, 0f);
 		yield break;
 	}
@@ -1278,9 +1277,8 @@ public class Car : BaseCar
 
 	public void DisableSlide()
 	{
-		Vector3 size = new Vector3(0.5f, 0.8f, 0.6f);
 		BoxCollider boxCollider = base.GetComponentInChildren<BoxCollider>();
-		boxCollider.size = size;
+		boxCollider.size = new Vector3(0.5f, 0.8f, 0.6f);
 		boxCollider.center = new Vector3(0f, 0.5f, 0f);
 		this.anim.SetBool("barrer", false);
 		this.slideTime = 0f;
