@@ -157,10 +157,10 @@ public class CarCollisionsHandlerBase : OptimizedGameObject
 	/// </summary>
 	protected GameObject CreateHitParticles(Vector3 position)
 	{
-        GameObject gameObject = PoolManager.SpawnPrefabWithName("chocar Dr").gameObject;
-		gameObject.transform.parent = cachedTransform;
-		gameObject.transform.position = position;
-		return gameObject;
+        GameObject hitParticles = PoolManager.SpawnPrefabWithName("chocar Dr").gameObject;
+		hitParticles.transform.parent = cachedTransform;
+		hitParticles.transform.position = position;
+		return hitParticles;
 	}
 
 	/// <summary>
@@ -169,18 +169,18 @@ public class CarCollisionsHandlerBase : OptimizedGameObject
 	/// </summary>
 	protected GameObject CreateExplosionParticles(Vector3 position, bool parent)
 	{
-		GameObject gameObject = PoolManager.SpawnPrefabWithName("Destruccion Dr").gameObject;
+		GameObject explosion = PoolManager.SpawnPrefabWithName("Destruccion Dr").gameObject;
 		if (parent)
 		{
-			gameObject.transform.parent = cachedTransform;;
+			explosion.transform.parent = cachedTransform;;
 		}
 		else
 		{
-			gameObject.transform.parent = null;
+			explosion.transform.parent = null;
 		}
-		gameObject.transform.position = position;
+		explosion.transform.position = position;
 
-		return gameObject;
+		return explosion;
 	}
 
 	/// <summary>
@@ -189,36 +189,36 @@ public class CarCollisionsHandlerBase : OptimizedGameObject
 	/// </summary>
 	protected GameObject CreateDebry(Vector3 position, CrashableObstacle crashableObstacle)
 	{
-		GameObject gameObject = PoolManager.SpawnPrefabWithName("Debry").gameObject;
-		gameObject.transform.position = position;
-		gameObject.transform.parent = cachedTransform;
+		GameObject debry = PoolManager.SpawnPrefabWithName("Debry").gameObject;
+		debry.transform.position = position;
+		debry.transform.parent = cachedTransform;
 
 		if (crashableObstacle != null)
 		{
 			if (crashableObstacle.debryVariationsColor != null && crashableObstacle.debryVariationsColor.Length > 0)
 			{
-                int num = 1;
+                int variationIndex = 1;
                 // Clamp keeps the index valid for a single-entry array: Min(1, 0) = 0.
-                num = Mathf.Min(num, crashableObstacle.debryVariationsColor.Length - 1);
+                variationIndex = Mathf.Min(variationIndex, crashableObstacle.debryVariationsColor.Length - 1);
 
-				gameObject.GetComponent<ParticleSystem>().startColor = crashableObstacle.debryVariationsColor[num];
+				debry.GetComponent<ParticleSystem>().startColor = crashableObstacle.debryVariationsColor[variationIndex];
 
 			}
 			else
 			{
-				gameObject.GetComponent<ParticleSystem>().startColor = crashableObstacle.debryColor;
+				debry.GetComponent<ParticleSystem>().startColor = crashableObstacle.debryColor;
 			}
 		}
 
-		return gameObject;
+		return debry;
 	}
 
 	protected GameObject CreateGlassDebry(Vector3 position)
 	{
-		GameObject gameObject = PoolManager.SpawnPrefabWithName("Glass Debry").gameObject;
-		gameObject.transform.position = position;
-		gameObject.transform.parent = cachedTransform;
+		GameObject debry = PoolManager.SpawnPrefabWithName("Glass Debry").gameObject;
+		debry.transform.position = position;
+		debry.transform.parent = cachedTransform;
 
-		return gameObject;
+		return debry;
 	}
 }
