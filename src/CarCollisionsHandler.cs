@@ -357,17 +357,17 @@ public class CarCollisionsHandler : CarCollisionsHandlerBase
 				referencedObstacle.GetComponentInChildren<NPCCarDriver>().crashed = true;
 			}
 
-			Rigidbody component = referencedObstacle.GetComponentInChildren<Rigidbody>();
-			float num = 80f;
+			Rigidbody obstacleRigidbody = referencedObstacle.GetComponentInChildren<Rigidbody>();
+			float force = 80f;
 			// Direction uses the stunt transform: forward 1.5, up 0.35, times 80 for the impulse.
-			Vector3 vector = cachedCar.stuntTransform.TransformDirection(new Vector3(0f, 0.35f, 1.5f));
+			Vector3 hitVector = cachedCar.stuntTransform.TransformDirection(new Vector3(0f, 0.35f, 1.5f));
 
-			if (component != null)
+			if (obstacleRigidbody != null)
 			{
-				component.isKinematic = false;
-				component.useGravity = true;
-				component.AddForce(vector * num, ForceMode.Impulse);
-				component.AddTorque(vector * num * 0.05f, ForceMode.Impulse);
+				obstacleRigidbody.isKinematic = false;
+				obstacleRigidbody.useGravity = true;
+				obstacleRigidbody.AddForce(hitVector * force, ForceMode.Impulse);
+				obstacleRigidbody.AddTorque(hitVector * force * 0.05f, ForceMode.Impulse);
 			}
 
 			AudioManager.PlaySFX("alrator_sfx_poder_choque_EscudoMegaAlrator", collision.gameObject);
@@ -443,9 +443,9 @@ public class CarCollisionsHandler : CarCollisionsHandlerBase
 
 			// Upper bound is exclusive, so 0 to 23, one per case below; some clips appear in two
 			// cases and so play twice as often.
-			var _int = Random.Range(0, 24);
+			var voiceIndex = Random.Range(0, 24);
 
-			switch (_int)
+			switch (voiceIndex)
 			{
 				case 0:
 					AudioManager.PlaySFX("alrator_voces_perder_vocho", col, 1, 1, delay);
@@ -542,8 +542,8 @@ public class CarCollisionsHandler : CarCollisionsHandlerBase
     {
         CreateExplosionParticles(collision.contacts[0].point + (Vector3.up * 0.25f), true);
 
-        var crashableObstacle = parent.GetComponent<PhysicsGroup>();
-        HitRigidBodies(crashableObstacle.childRigidBodies, cachedCar.stuntTransform.TransformDirection(new Vector3(0f, 0.25f, 1f)), force);
+        var physicsGroup = parent.GetComponent<PhysicsGroup>();
+        HitRigidBodies(physicsGroup.childRigidBodies, cachedCar.stuntTransform.TransformDirection(new Vector3(0f, 0.25f, 1f)), force);
     }
 
 	/// <summary>
