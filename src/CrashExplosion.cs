@@ -49,12 +49,12 @@ public class CrashExplosion : OptimizedGameObject {
         Explode(collision.collider.gameObject, point);
     }
 
-    public void Explode(GameObject gameObject, Vector3 position) {
+    public void Explode(GameObject hitObject, Vector3 position) {
         CreateExplosionParticles(position);
 
         // The hit object must be pool managed; it goes back to the pool rather than being
         // destroyed.
-        gameObject.GetComponent<PoolManaged>().Despawn();
+        hitObject.GetComponent<PoolManaged>().Despawn();
     }
 
     protected GameObject CreateExplosionParticles(Vector3 position) {
