@@ -41,10 +41,10 @@ public class AutoDespawnShuriken : OptimizedGameObject
 		{
 			// Checks every 0.5 s, so despawn can lag the last particle by up to half a second.
 			yield return new WaitForSeconds(0.5f);
-			int endOfLifeCount=0;
+			int aliveCount=0;
 			foreach (ParticleSystem ps in particleSystems)
-				if (ps != null && ps.IsAlive()) endOfLifeCount++;
-			if (endOfLifeCount == 0)
+				if (ps != null && ps.IsAlive()) aliveCount++;
+			if (aliveCount == 0)
 			{
 				cachedPoolManaged.Despawn();
 				yield break;
