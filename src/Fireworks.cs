@@ -36,8 +36,8 @@ public class Fireworks : OptimizedGameObject
 	{
 		// Converts the fraction along the segment into a distance and adds the segment's start,
 		// giving a distance along the whole track.
-		float alpha = trackLocationTracker.alpha * trackLocationTracker.trackSegment.GetLength(0);
-		totalDistance =  trackLocationTracker.trackSegment.trackStartDistance + alpha;
+		float segmentDistance = trackLocationTracker.alpha * trackLocationTracker.trackSegment.GetLength(0);
+		totalDistance =  trackLocationTracker.trackSegment.trackStartDistance + segmentDistance;
 	}
 	
 	void Update()
