@@ -128,8 +128,7 @@ public class CarUserInput : OptimizedGameObject {
             touchStartPosition = Input.mousePosition; //next threshold calculation
             swipeDone = true;
 
-            ESwipeDirection swipeDirection = GetSwipeDirection(angle);
-            inputDirection = swipeDirection;
+            inputDirection = GetSwipeDirection(angle);
         }
     }
     /// <summary>
