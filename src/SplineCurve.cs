@@ -59,7 +59,7 @@ public class SplineCurve
 		// Draws the curve as 50 straight segments sampled at t = 0, 0.02 ... 1.
 		for(int i=0;i<=50;++i)
 		{ 
-			Vector3 next = EvaluatePoint(i /(float)50);
+			Vector3 next = EvaluatePoint(i /50f);
 			Gizmos.DrawLine(previous, next);
 			previous = next;
 		}

@@ -151,7 +151,7 @@ public class SplinePath
 			Vector3 previous = EvaluatePoint(i);
 			for(int k=0;k<=50;++k)
 			{ 
-				Vector3 next = EvaluatePoint(i + k /(float)50);
+				Vector3 next = EvaluatePoint(i + k /50f);
 				Gizmos.DrawLine(previous, next);
 				previous = next;
 			}
