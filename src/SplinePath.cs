@@ -55,9 +55,9 @@ public class SplinePath
 	{
 		// Requires at least two points; the new point is inserted before the last one, at the
 		// midpoint of the final segment.
-		SplinePoint lastPoint = Points[Points.Count-2];
-		SplinePoint newLastPoint = Points[Points.Count-1];
-		Points.Insert(Points.Count-1, new SplinePoint(Vector3.Lerp(lastPoint.Point, newLastPoint.Point, 0.5f)));
+		SplinePoint beforeLastPoint = Points[Points.Count-2];
+		SplinePoint lastPoint = Points[Points.Count-1];
+		Points.Insert(Points.Count-1, new SplinePoint(Vector3.Lerp(beforeLastPoint.Point, lastPoint.Point, 0.5f)));
 	}
 
 	public Vector3 EvaluatePointGlobal(float t)
@@ -81,15 +81,15 @@ public class SplinePath
 	{
 		// The integer part of t picks the segment and the fraction is the position inside it, e.g.
 		// t=2.25 evaluates segment 2 at 0.25.
-		int point = (int)t;
+		int segment = (int)t;
 
 		// Any t at or past the last segment is clamped to the final point; with fewer than two
 		// points SegmentCount-1 indexes out of range.
-		if (point >= SegmentCount) 
+		if (segment >= SegmentCount) 
 		{
 			return EvaluatePoint(Points[SegmentCount - 1], Points[SegmentCount], 1f);
 		}
-		return EvaluatePoint (Points[point], Points[point+1], t%1f);
+		return EvaluatePoint (Points[segment], Points[segment+1], t%1f);
 	}
 	
 	protected Vector3 EvaluatePoint(SplinePoint P0, SplinePoint P1, float t )
