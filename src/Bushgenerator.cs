@@ -122,13 +122,13 @@ public class BushGenerator : MonoBehaviour
 				vertices[o + 3] = pos + surfaceOriginOffset;
 				
 				// current map coordinate u,v is the cell row * cell size + baseU
-				float u = 1.0f / (float)(textureCellsX);
-				float v2 = 1.0f / (float)(textureCellsY);
+				float u = 1.0f / textureCellsX;
+				float v2 = 1.0f / textureCellsY;
 				
 				// v is (# of cell / # of columns) / # of rows
-				float baseV = (((int)(cell / textureCellsX)) / (float)textureCellsY);
+				float baseV = ((cell / textureCellsX) / (float)textureCellsY);
 				// u is (# of cell % # of columns) / #of columns
-				float baseU = (((int)(cell % textureCellsX)) / (float)textureCellsX);
+				float baseU = ((cell % textureCellsX) / (float)textureCellsX);
 				
 				uv[o + 0] = new Vector2(baseU, baseV);
 				uv[o + 1] = new Vector2(baseU + u, baseV);
