@@ -122,8 +122,8 @@ public class BushGenerator : MonoBehaviour
 				vertices[o + 3] = pos + surfaceOriginOffset;
 				
 				// current map coordinate u,v is the cell row * cell size + baseU
-				float u = 1.0f / textureCellsX;
-				float v2 = 1.0f / textureCellsY;
+				float cellWidth = 1.0f / textureCellsX;
+				float cellHeight = 1.0f / textureCellsY;
 				
 				// v is (# of cell / # of columns) / # of rows
 				float baseV = ((cell / textureCellsX) / (float)textureCellsY);
@@ -131,9 +131,9 @@ public class BushGenerator : MonoBehaviour
 				float baseU = ((cell % textureCellsX) / (float)textureCellsX);
 				
 				uv[o + 0] = new Vector2(baseU, baseV);
-				uv[o + 1] = new Vector2(baseU + u, baseV);
-				uv[o + 2] = new Vector2(baseU + u, baseV + v2);
-				uv[o + 3] = new Vector2(baseU, baseV + v2);
+				uv[o + 1] = new Vector2(baseU + cellWidth, baseV);
+				uv[o + 2] = new Vector2(baseU + cellWidth, baseV + cellHeight);
+				uv[o + 3] = new Vector2(baseU, baseV + cellHeight);
 
 				// Corner offsets span -0.5 to 0.5 across and 0 to 1 up, so the bush grows upward
 				// from its base.
