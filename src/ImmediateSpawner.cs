@@ -164,11 +164,10 @@ public static class ImmediateSpawner
             if (alpha >= 0 && alpha <= 0.95f)
             {
                 //-------generamos la instancia del prefab cada vez
-                float thisAlpha = alpha;
 
 
                 // heightCurveAlpha runs from 0 to (count-1)/count. It never reaches 1.
-                returnList.Add(SpawnInstance(prefab, poolName, trackSegment, surfaceLoftIndex, laneSpawnData, thisAlpha, (lane + laneSwitchOffsets[i]) * flip, i / (float)(laneSpawnData.count)));
+                returnList.Add(SpawnInstance(prefab, poolName, trackSegment, surfaceLoftIndex, laneSpawnData, alpha, (lane + laneSwitchOffsets[i]) * flip, i / (float)(laneSpawnData.count)));
             }
 
             alpha += laneSpawnData.gap * (1 / trackSegment.GetLength(0));

@@ -41,8 +41,7 @@ public class ItemSpawner : MonoBehaviour
 	{
 		if (itemsToSpawn.Count > 0)
 		{
-			PoolManaged poles = itemsToSpawn [itemIndexRandomIndex.GetNext ()];
-			return poles;
+			return itemsToSpawn [itemIndexRandomIndex.GetNext ()];
 		}
 		// Returns null when no item is unlocked.
 		return null;

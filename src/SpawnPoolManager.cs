@@ -259,8 +259,7 @@ public class PoolManager:MonoSingleton<PoolManager>
 		PoolManaged prefab = FindPrefabWithName(name);
 
 		// Throws if the name matches no loaded prefab or if prefabs was cleared after game over.
-		PoolManaged instance = Pools[prefab.poolName].Spawn(prefab.gameObject);
-		return instance;
+		return Pools[prefab.poolName].Spawn(prefab.gameObject);
 	}
 
 	public static SpawnPool CreatePool(string poolName)

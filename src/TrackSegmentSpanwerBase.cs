@@ -234,12 +234,11 @@ public class TrackSegmentSpanwerBase : MonoBehaviour
                 }
 
                 //-------generamos la instancia del prefab cada vez
-                float thisAlpha = alpha;
                 if (prefab != null)
                 {
                     if (IsPrefabAvailable(prefab.name))
                     {
-                        SpawnInstance(prefab, poolName, trackSegment, surfaceLoftIndex, laneSpawnData, thisAlpha, (lane + laneSwitchOffsets[i]) * flip, i / (float)(laneSpawnData.count));
+                        SpawnInstance(prefab, poolName, trackSegment, surfaceLoftIndex, laneSpawnData, alpha, (lane + laneSwitchOffsets[i]) * flip, i / (float)(laneSpawnData.count));
                     }
                 }
             }
