@@ -53,13 +53,13 @@ public class TrackSegmentSpawner : TrackSegmentSpanwerBase
 
         for (int i = 0; i < spawners.Length; i++)
         {
-            string temp = spawners[i].name;
+            string levelText = spawners[i].name;
             // Asset names must read like "Level 3-Name": the text after "Level " up to the first
             // "-" becomes key 3. A name without "-" makes Remove throw, and a non-numeric part
             // makes int.Parse throw.
-            temp = temp.Remove(0, temp.IndexOf("Level ") + "Level ".Length);
-            temp = temp.Remove(temp.IndexOf("-"), temp.Length - temp.IndexOf("-"));
-            int key = int.Parse(temp);
+            levelText = levelText.Remove(0, levelText.IndexOf("Level ") + "Level ".Length);
+            levelText = levelText.Remove(levelText.IndexOf("-"), levelText.Length - levelText.IndexOf("-"));
+            int key = int.Parse(levelText);
             if (!levelSortedSpawners.ContainsKey(key))
             {
                 levelSortedSpawners.Add(key, new SpawnerDifficultyLevel());
@@ -104,12 +104,12 @@ public class TrackSegmentSpawner : TrackSegmentSpanwerBase
 
                 Debug.Log("mission spawner3 :: " + taskType);
 
-                int foo = levelSortedSpawners[currentLevel].dictionaryListIdexes[key].GetNext();
+                int spawnerIndex = levelSortedSpawners[currentLevel].dictionaryListIdexes[key].GetNext();
 
                 Debug.Log("mission spawner4 :: " + taskType);
 
 
-                spawner = spawnerDatas[foo];
+                spawner = spawnerDatas[spawnerIndex];
             }
 
         }
@@ -245,9 +245,9 @@ public class TrackSegmentSpawner : TrackSegmentSpanwerBase
                 }
             }
 
-            foreach (string s in dictionary.Keys)
+            foreach (string prefabName in dictionary.Keys)
             {
-                dictionaryListIdexes.Add(s, new UniqueRandomSequence(dictionary[s].Count, false));
+                dictionaryListIdexes.Add(prefabName, new UniqueRandomSequence(dictionary[prefabName].Count, false));
             }
 
             randomSequence = new UniqueRandomSequence(spawners.Count, false);
