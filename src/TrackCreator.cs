@@ -77,7 +77,7 @@ public class TrackCreator : OptimizedGameObject
 	{
 		//pool track segment prefabs
 		PoolManager.CreatePool("TrackSegments");
-		SpawnPool poolManager = PoolManager.CreatePool("SharedTrackSegments");
+		SpawnPool sharedSegmentPool = PoolManager.CreatePool("SharedTrackSegments");
 
 		// The environment index also selects the Resources track name, the spawner set and the
 		// skybox material, so all three arrays must be ordered alike.
@@ -90,7 +90,7 @@ public class TrackCreator : OptimizedGameObject
 		// environment changes.
 		foreach (GameObject segment in tunnelSegments)
 		{
-			poolManager.AllocateInstancesForPrefab(segment, 1);
+			sharedSegmentPool.AllocateInstancesForPrefab(segment, 1);
 		}
 
 		Reset();
@@ -412,10 +412,10 @@ public class TrackCreator : OptimizedGameObject
 
 		for (int i = index; i < trackSegments.Count; i++)
 		{
-			TrackSegment track = trackSegments[i];
-			track.cachedTransform.position = currentEndPos;
-			track.cachedTransform.rotation = currentEndRot;
-			PhysicsGroup[] physicsGroups = track.GetComponentsInChildren<PhysicsGroup>();
+			TrackSegment trackSegment = trackSegments[i];
+			trackSegment.cachedTransform.position = currentEndPos;
+			trackSegment.cachedTransform.rotation = currentEndRot;
+			PhysicsGroup[] physicsGroups = trackSegment.GetComponentsInChildren<PhysicsGroup>();
 			foreach (PhysicsGroup physicsGroup in physicsGroups)
 			{
 				// SendMessage needs a receiver on each PhysicsGroup's GameObject. Without one,
@@ -423,10 +423,10 @@ public class TrackCreator : OptimizedGameObject
 				physicsGroup.SendMessage("SpawnDelegate");
 			}
 				
-			Matrix4x4 matrix = Matrix4x4.TRS(track.cachedTransform.position, track.cachedTransform.rotation, Vector3.one);
+			Matrix4x4 matrix = Matrix4x4.TRS(trackSegment.cachedTransform.position, trackSegment.cachedTransform.rotation, Vector3.one);
 				
-			currentEndPos = matrix.MultiplyPoint3x4(track.connectionPosition);
-			currentEndRot *= Quaternion.Euler (track.connectionRotation);
+			currentEndPos = matrix.MultiplyPoint3x4(trackSegment.connectionPosition);
+			currentEndRot *= Quaternion.Euler (trackSegment.connectionRotation);
 		}
 	}
 
