@@ -139,8 +139,7 @@ public class TrackCreator : OptimizedGameObject
 		else
 		{
 			BuildTrackSegment(track.startTrackSegmentPrefabs, 0);
-            int index = track.regularCurveTrackSegmentPrefabs.Count - 1;
-            BuildTrackSegment(track.regularCurveTrackSegmentPrefabs, index);
+            BuildTrackSegment(track.regularCurveTrackSegmentPrefabs, track.regularCurveTrackSegmentPrefabs.Count - 1);
 			BuildTrackSegment(track.regularStraightTrackSegmentPrefabs, 0);
 			SetRegularlAssemblyMode ();
 		}
