@@ -143,22 +143,22 @@ public class NPCCar : BaseCar
 			}
 			currentTrackSegment = GameManager.trackCreator.GetNextTrackSegment(currentTrackSegment);
 		}
-		float dist = distance / currentTrackSegment.GetLength(currentLoftIndex);
-		distance = dist * currentTrackSegment.GetLength(currentLoftIndex);
+		float alpha = distance / currentTrackSegment.GetLength(currentLoftIndex);
+		distance = alpha * currentTrackSegment.GetLength(currentLoftIndex);
 		// Sampling 5% further along gives the heading the car turns toward, so it faces along
 		// curves.
-		float distLook = dist * 1.05f;
+		float lookAlpha = alpha * 1.05f;
 		Vector3 position;
-		Quaternion rotation1;
-		Quaternion rotation2;
-		currentTrackSegment.GetPositionAndRotation(currentLoftIndex, distLook, out position, out rotation1);
-		currentTrackSegment.GetPositionAndRotation(currentLoftIndex, dist, out position, out rotation2);
+		Quaternion lookRotation;
+		Quaternion rotation;
+		currentTrackSegment.GetPositionAndRotation(currentLoftIndex, lookAlpha, out position, out lookRotation);
+		currentTrackSegment.GetPositionAndRotation(currentLoftIndex, alpha, out position, out rotation);
 		
 		cachedTransform.position = position;
 		float cachedYRot = cachedTransform.eulerAngles.y;
 		// Slerp at deltaTime * 5 smooths the turn; the yaw change this causes, doubled, eases into
 		// trackDrift.
-		cachedTransform.rotation = Quaternion.Slerp(cachedTransform.rotation, rotation1, Time.deltaTime * 5); 
+		cachedTransform.rotation = Quaternion.Slerp(cachedTransform.rotation, lookRotation, Time.deltaTime * 5); 
 		trackDrift = Mathf.LerpAngle(trackDrift, (cachedTransform.eulerAngles.y - cachedYRot) * 2, Time.deltaTime * 10);
 	}
 
@@ -191,21 +191,21 @@ public class NPCCar : BaseCar
 				return;
 			}
 		}
-		float dist = distance / currentTrackSegment.GetLength(currentLoftIndex);
-		distance = dist * currentTrackSegment.GetLength(currentLoftIndex);
+		float alpha = distance / currentTrackSegment.GetLength(currentLoftIndex);
+		distance = alpha * currentTrackSegment.GetLength(currentLoftIndex);
 		// 0.995 samples slightly toward lower distance, the way this car travels.
-		float distLook = dist * 0.995f;
+		float lookAlpha = alpha * 0.995f;
 		Vector3 position;
-		Quaternion rotation1;
-		Quaternion rotation2;
+		Quaternion lookRotation;
+		Quaternion rotation;
 		
-		currentTrackSegment.GetPositionAndRotation(currentLoftIndex, distLook, out position, out rotation1);
-		currentTrackSegment.GetPositionAndRotation(currentLoftIndex, dist, out position, out rotation2);
+		currentTrackSegment.GetPositionAndRotation(currentLoftIndex, lookAlpha, out position, out lookRotation);
+		currentTrackSegment.GetPositionAndRotation(currentLoftIndex, alpha, out position, out rotation);
 		
 		cachedTransform.position = position;
 		
 		float cachedYRot = cachedTransform.eulerAngles.y;
-		cachedTransform.rotation = Quaternion.Slerp(cachedTransform.rotation, rotation1, Time.deltaTime * 5); 
+		cachedTransform.rotation = Quaternion.Slerp(cachedTransform.rotation, lookRotation, Time.deltaTime * 5); 
 		trackDrift = Mathf.LerpAngle(trackDrift, (cachedTransform.eulerAngles.y - cachedYRot) * 2, Time.deltaTime * 10);
 	}
 }

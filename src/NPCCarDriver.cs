@@ -79,11 +79,11 @@ public class NPCCarDriver : OptimizedGameObject
 		else
 			distance = car.distance + CAR_DISTANCE_OFFSET;
 
-		float dist = distance / car.currentTrackSegment.GetLength(car.currentLoftIndex);
+		float alpha = distance / car.currentTrackSegment.GetLength(car.currentLoftIndex);
 		Vector3 position;
 		Quaternion rotation;
 		// The lane value times 0.0875 gives the sideways offset on the segment.
-		car.currentTrackSegment.GetPositionAndRotation(car.currentLoftIndex, dist, car.lane.cachedValue * 0.0875f, out position, out rotation);
+		car.currentTrackSegment.GetPositionAndRotation(car.currentLoftIndex, alpha, car.lane.cachedValue * 0.0875f, out position, out rotation);
 		
 		cachedTransform.position = position;
 
