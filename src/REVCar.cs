@@ -61,21 +61,21 @@ public class REVCar : BaseCar
 				return;
 			}
 		}
-		float dist = distance / currentTrackSegment.GetLength(currentLoftIndex);
-		distance = dist * currentTrackSegment.GetLength(currentLoftIndex);
+		float alpha = distance / currentTrackSegment.GetLength(currentLoftIndex);
+		distance = alpha * currentTrackSegment.GetLength(currentLoftIndex);
 		// Sampling 5% ahead gives the heading the car turns toward.
-		float distLook = dist * 1.05f;
+		float aheadAlpha = alpha * 1.05f;
 		Vector3 position;
-		Quaternion rotation1;
-		Quaternion rotation2;
-		currentTrackSegment.GetPositionAndRotation(currentLoftIndex, distLook, out position, out rotation1);
-		currentTrackSegment.GetPositionAndRotation(currentLoftIndex, dist, out position, out rotation2);
+		Quaternion aheadRotation;
+		Quaternion rotation;
+		currentTrackSegment.GetPositionAndRotation(currentLoftIndex, aheadAlpha, out position, out aheadRotation);
+		currentTrackSegment.GetPositionAndRotation(currentLoftIndex, alpha, out position, out rotation);
 		
 		cachedTransform.position = position;
 		float cachedYRot = cachedTransform.eulerAngles.y;
 		// Slerp at deltaTime * 5 smooths the turn; the resulting yaw change, doubled, eases into
 		// trackDrift.
-		cachedTransform.rotation = Quaternion.Slerp(cachedTransform.rotation, rotation1, Time.deltaTime * 5); 
+		cachedTransform.rotation = Quaternion.Slerp(cachedTransform.rotation, aheadRotation, Time.deltaTime * 5); 
 		trackDrift = Mathf.LerpAngle(trackDrift, (cachedTransform.eulerAngles.y - cachedYRot) * 2, Time.deltaTime * 10);
 	}
 }
