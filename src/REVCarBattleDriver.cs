@@ -498,12 +498,11 @@ public class REVCarBattleDriver : FiniteStateMachine {
     }
 
     /// <summary>
-    /// Ramps the shake weight from 0 up to the argument over about one second; despite the name,
-    /// the argument is a peak weight, not a time.
+    /// Ramps the shake weight from 0 up to peakWeight over about one second.
     /// </summary>
-    IEnumerator ShakeCameraCoroutine(float duration) {
+    IEnumerator ShakeCameraCoroutine(float peakWeight) {
         for (float t = 0f; t <= 1f; t += Time.deltaTime) {
-            AlratorCamera.shakeWeight = Mathf.Lerp(0f, duration, t);
+            AlratorCamera.shakeWeight = Mathf.Lerp(0f, peakWeight, t);
 
             yield return null;
         }
