@@ -178,9 +178,7 @@ public class REVCarTunnelDriver : FiniteStateMachine {
     }
 
     void SpawnObject() {
-        PoolManaged coin = null;
-
-        coin = PoolManager.SpawnPrefabWithName("Coin");
+        PoolManaged coin = PoolManager.SpawnPrefabWithName("Coin");
         coin.cachedTransform.position = cachedTransform.position + new Vector3(0, .25f, 0);
         coin.cachedTransform.rotation = cachedTransform.rotation;
         // The lane is not rounded, so coins follow the car's current sideways position, not whole
