@@ -176,15 +176,15 @@ public class AlratorCamera : BaseCamera{
         raceTargetPosition = Vector3.Lerp(raceTargetPosition, targetBasePosition, garageWeight);
         raceFOV = Mathf.Lerp(raceFOV, baseFOV, garageWeight);
 
-        Vector3 rPos = targetTransform.TransformPoint(new Vector3(GameManager.car.lane.cachedValue * 1.25f * laneFollowFactor, 0, 0) + RadialOffset(boostPosition));
-        Vector3 rTPos = targetTransform.TransformPoint(raceTargetOffset);
-        float rFOV = 90;
+        Vector3 boostCameraPosition = targetTransform.TransformPoint(new Vector3(GameManager.car.lane.cachedValue * 1.25f * laneFollowFactor, 0, 0) + RadialOffset(boostPosition));
+        Vector3 boostTargetPosition = targetTransform.TransformPoint(raceTargetOffset);
+        float boostCameraFOV = 90;
 
         if (boostWeight >= 0 || boostWeight <= 1)
         {
-            racePosition = Vector3.Lerp(racePosition, rPos, boostWeight);
-            raceTargetPosition = Vector3.Lerp(raceTargetPosition, rTPos, boostWeight);
-            raceFOV = Mathf.Lerp(raceFOV, rFOV, boostWeight);
+            racePosition = Vector3.Lerp(racePosition, boostCameraPosition, boostWeight);
+            raceTargetPosition = Vector3.Lerp(raceTargetPosition, boostTargetPosition, boostWeight);
+            raceFOV = Mathf.Lerp(raceFOV, boostCameraFOV, boostWeight);
         }
         
         Vector3 fixedPos = fixedPosition;
