@@ -37,8 +37,7 @@ public class FogWiper : OptimizedGameObject
 
 		RenderTexture.active = renderTexture;
 		
-		GameObject go = new GameObject("Particles Camera");
-		particlesCamera = go.AddComponent<Camera>();	
+		particlesCamera = new GameObject("Particles Camera").AddComponent<Camera>();	
 		particlesCamera.orthographic = true;
 		particlesCamera.orthographicSize = 50;
 		// The wide clip range makes sure particles are not clipped whatever their depth.
