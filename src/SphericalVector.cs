@@ -13,10 +13,10 @@ public class SphericalVector {
 	public Vector3 toCartesian
     {
 		get{
-            float x = radius * Mathf.Cos(elevation);
-			return new Vector3(x * Mathf.Cos(polar),
+            float horizontalRadius = radius * Mathf.Cos(elevation);
+			return new Vector3(horizontalRadius * Mathf.Cos(polar),
 			                 radius * Mathf.Sin(elevation),
-			                 x * Mathf.Sin(polar));
+			                 horizontalRadius * Mathf.Sin(polar));
 		}
 	}
 	
