@@ -53,10 +53,10 @@ public abstract class ConvolutionFilterBase
 						// adds width.
 						calcOffset = byteOffset + filterX + (filterY * sourceTexture.width);
 
-						redValue += (float)imagePixels[calcOffset].r * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
-						greenValue += (float)imagePixels[calcOffset].g * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
-						blueValue += (float)imagePixels[calcOffset].b * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
-						alphaValue += (float)imagePixels[calcOffset].a * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
+						redValue += imagePixels[calcOffset].r * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
+						greenValue += imagePixels[calcOffset].g * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
+						blueValue += imagePixels[calcOffset].b * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
+						alphaValue += imagePixels[calcOffset].a * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
 
 					}
 				}
