@@ -28,8 +28,8 @@ public abstract class ConvolutionFilterBase
 
 		// The radius comes from the kernel width: 3x3 gives 1, 5x5 gives 2.
 		int filterOffset = (FilterMatrix.GetLength(1) - 1) / 2;
-		int calcOffset = 0;
-		int byteOffset = 0;
+		int sampleIndex = 0;
+		int pixelIndex = 0;
 
 		// Pixels within filterOffset of any edge are skipped and stay default Color (0,0,0,0) in
 		// the output.
@@ -42,7 +42,7 @@ public abstract class ConvolutionFilterBase
 				blueValue = 0;
 				alphaValue = 0f;
 
-				byteOffset = i * sourceTexture.width + j;
+				pixelIndex = i * sourceTexture.width + j;
 
 				for (int filterY = -filterOffset; filterY <= filterOffset; filterY++)
 				{
@@ -51,12 +51,12 @@ public abstract class ConvolutionFilterBase
 
 						// Pixels are stored row-major (index = y * width + x), so moving one row
 						// adds width.
-						calcOffset = byteOffset + filterX + (filterY * sourceTexture.width);
+						sampleIndex = pixelIndex + filterX + (filterY * sourceTexture.width);
 
-						redValue += imagePixels[calcOffset].r * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
-						greenValue += imagePixels[calcOffset].g * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
-						blueValue += imagePixels[calcOffset].b * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
-						alphaValue += imagePixels[calcOffset].a * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
+						redValue += imagePixels[sampleIndex].r * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
+						greenValue += imagePixels[sampleIndex].g * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
+						blueValue += imagePixels[sampleIndex].b * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
+						alphaValue += imagePixels[sampleIndex].a * FilterMatrix[filterY + filterOffset, filterX + filterOffset];
 
 					}
 				}
@@ -66,7 +66,7 @@ public abstract class ConvolutionFilterBase
 				blueValue = Factor * blueValue + Bias;
 				alphaValue = Factor * alphaValue + Bias;
 
-				newPixels[byteOffset] = new Color(redValue, greenValue, blueValue, alphaValue);
+				newPixels[pixelIndex] = new Color(redValue, greenValue, blueValue, alphaValue);
 
 			}
 
