@@ -12,13 +12,13 @@ public static class TextureTools
 
         Color[] srcPixels = src.GetPixels();
 
-        Color[] dstPixelPixels = dst.GetPixels();
-        Color[] finalPixels = new Color[dstPixelPixels.Length];
+        Color[] dstPixels = dst.GetPixels();
+        Color[] finalPixels = new Color[dstPixels.Length];
 
-        for (int i = 0; i < dstPixelPixels.Length; i++)
+        for (int i = 0; i < dstPixels.Length; i++)
         {
             // Colour comes from src and alpha from dst, pixel by pixel at the same index.
-            finalPixels[i] = new Color(srcPixels[i].r, srcPixels[i].g, srcPixels[i].b, dstPixelPixels[i].a);
+            finalPixels[i] = new Color(srcPixels[i].r, srcPixels[i].g, srcPixels[i].b, dstPixels[i].a);
         }
 
         // A new texture is created, so neither input is modified; both must be readable for
