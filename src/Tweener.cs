@@ -109,20 +109,20 @@ public class Tweener : MonoBehaviour
 		if (tweenActive) {
 			float t		= Time.time - startTime;
 			// One full cycle covers the start delay, the tween and the end delay. For example,
-			// 0.5+1+0.5 gives l=2.
-			float l		= startDelay + duration + endDelay;
+			// 0.5+1+0.5 gives cycleLength=2.
+			float cycleLength		= startDelay + duration + endDelay;
 			// loop back to 0 if style is set to loop			
 			switch (style) {
 				case Style.Once:
-					t	= Mathf.Min (t, l);
+					t	= Mathf.Min (t, cycleLength);
 					break;
 				case Style.Loop:
-					// If l is zero, the modulo gives NaN.
-					t	%= l;
+					// If cycleLength is zero, the modulo gives NaN.
+					t	%= cycleLength;
 					break;
 				case Style.PingPong:
 					// In PingPong mode the delays are replayed in reverse on the way back.
-					t	= Mathf.PingPong (t, l);
+					t	= Mathf.PingPong (t, cycleLength);
 					break;
 			}
 			
