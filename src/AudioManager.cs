@@ -110,11 +110,11 @@ public class AudioManager : MonoSingleton<AudioManager>
 		Object[] musicList = Resources.LoadAll("Audio/Music/");
 		for (int i = 0; i < musicList.Length; ++i)
 		{
-			var anAudioClip = musicList[i];
+			var musicAsset = musicList[i];
 
 			// An asset that is not an AudioClip is stored as null by the 'as' cast. A duplicate
 			// name throws.
-			musicDict.Add(anAudioClip.name, anAudioClip as AudioClip);
+			musicDict.Add(musicAsset.name, musicAsset as AudioClip);
 		}
 	}
 
