@@ -134,13 +134,13 @@ public class AudioManager : MonoSingleton<AudioManager>
 
 	private static AudioSource CreateMusicAudioSourceForClip(Transform parent, AudioClip audioClip, bool loop)
 	{
-		var obj = new GameObject("Music Source");
-		obj.transform.parent = parent;
-		obj.transform.localScale = Vector3.one;
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localRotation = Quaternion.identity;
+		var sourceObject = new GameObject("Music Source");
+		sourceObject.transform.parent = parent;
+		sourceObject.transform.localScale = Vector3.one;
+		sourceObject.transform.localPosition = Vector3.zero;
+		sourceObject.transform.localRotation = Quaternion.identity;
 
-		AudioSource source = obj.AddComponent<AudioSource>();
+		AudioSource source = sourceObject.AddComponent<AudioSource>();
 		source.clip = audioClip;
 		source.volume = MonoSingleton<AudioManager>.Instance.musicVolume;
 		source.loop = loop;
