@@ -363,8 +363,7 @@ public class AudioManager : MonoSingleton<AudioManager>
 				yield break;
 			}
 
-			var volume = Mathf.Lerp(startVolue, endVolume, time / duration);
-			audioSource.volume = volume;
+			audioSource.volume = Mathf.Lerp(startVolue, endVolume, time / duration);
 			time += Time.deltaTime;
 			yield return null;
 		}
