@@ -451,10 +451,10 @@ public class TutorialManager : MonoSingleton<TutorialManager>
     /// <summary>
     /// Adds a looping NGUI sprite animation made from the sprites whose names start with prefix.
     /// </summary>
-    void UISpriteAnimateObject(GameObject g, string prefix, int frames)
+    void UISpriteAnimateObject(GameObject g, string prefix, int framesPerSecond)
     {
         UISpriteAnimation anim = g.AddComponent<UISpriteAnimation>();
-        anim.framesPerSecond = frames;
+        anim.framesPerSecond = framesPerSecond;
         anim.namePrefix = prefix;
         anim.loop = true;
     }
