@@ -159,12 +159,12 @@ public class GameControl : MonoBehaviour {
 			objects = (List<object>)output;
 		}
 
-		int sucker = 0;
+		int apiScore = 0;
 
 		// Compare here with the api score before update
-		if (sucker > MonoSingleton<UserDataManager>.Instance.gameProgress.highScore)
+		if (apiScore > MonoSingleton<UserDataManager>.Instance.gameProgress.highScore)
 		{
-			MonoSingleton<UserDataManager>.Instance.gameProgress.highScore = sucker;
+			MonoSingleton<UserDataManager>.Instance.gameProgress.highScore = apiScore;
 			MonoSingleton<UserDataManager>.Instance.Save();
 		}
 
@@ -290,34 +290,34 @@ public class GameControl : MonoBehaviour {
 		{
 			// Builds "id,score,name", for example "123,4500,Ana". The score has to be enumerated
 			// before the user entry, because a later Int64 value replaces the whole string.
-			string treat = "";
+			string entry = "";
 			var playerData = scores[y] as Dictionary<string, object>;
-			foreach (var thePlayer in playerData)
+			foreach (var playerField in playerData)
 			{
 				
 				// Only Int64 values are taken as the score.
-				if(thePlayer.Value.GetType() == typeof(System.Int64))
+				if(playerField.Value.GetType() == typeof(System.Int64))
 				{
-					treat = thePlayer.Value.ToString();
+					entry = playerField.Value.ToString();
 				}
 
-				if(thePlayer.Value.GetType() == typeof(Dictionary<string, object>))
+				if(playerField.Value.GetType() == typeof(Dictionary<string, object>))
 				{
-					var userData = thePlayer.Value as Dictionary<string, object>;
-					foreach (var users in userData)
+					var userData = playerField.Value as Dictionary<string, object>;
+					foreach (var userField in userData)
 					{
-						if(users.Key=="id")
+						if(userField.Key=="id")
 						{
-							treat = users.Value+","+treat;
+							entry = userField.Value+","+entry;
 						}
-						if(users.Key=="name")
+						if(userField.Key=="name")
 						{
-							treat = treat+","+users.Value;
+							entry = entry+","+userField.Value;
 						}
 					}
 				}
 			}
-			starkLista.Add(treat);
+			starkLista.Add(entry);
 		}
 	}
 
@@ -478,9 +478,9 @@ public class GameControl : MonoBehaviour {
 			{
 				AddPopupMessage("Request Sent", ChallengeDisplayTime);
 
-				string Q = WWW.EscapeURL("SELECT uid, name, is_app_user, pic_square FROM user WHERE uid IN (SELECT uid2 FROM friend WHERE uid1 = me()) AND is_app_user = 1");
+				string query = WWW.EscapeURL("SELECT uid, name, is_app_user, pic_square FROM user WHERE uid IN (SELECT uid2 FROM friend WHERE uid1 = me()) AND is_app_user = 1");
 
-				FB.API("/fql?q="+Q,HttpMethod.GET,GetListOfPlayer); 
+				FB.API("/fql?q="+query,HttpMethod.GET,GetListOfPlayer); 
 				Util.Log("Request sent ¶¶");
 				
 			}
@@ -508,9 +508,9 @@ public class GameControl : MonoBehaviour {
 			{
 				AddPopupMessage("Request Sent", ChallengeDisplayTime);
 				
-				string Q = WWW.EscapeURL("SELECT uid, name, is_app_user, pic_square FROM user WHERE uid IN (SELECT uid2 FROM friend WHERE uid1 = me()) AND is_app_user = 1");
+				string query = WWW.EscapeURL("SELECT uid, name, is_app_user, pic_square FROM user WHERE uid IN (SELECT uid2 FROM friend WHERE uid1 = me()) AND is_app_user = 1");
 				
-				FB.API("/fql?q="+Q,HttpMethod.GET,GetListOfPlayer); 
+				FB.API("/fql?q="+query,HttpMethod.GET,GetListOfPlayer); 
 				Util.Log("Request sent ¶¶");
 				
 			}
