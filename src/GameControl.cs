@@ -153,8 +153,7 @@ public class GameControl : MonoBehaviour {
 	{
 		IDictionary<string, object> dict = result.ResultDictionary;
 		List<object> objects = new List<object>();
-		object output = 0;
-		if (dict.TryGetValue ("data", out output)) 
+		if (dict.TryGetValue ("data", out object output)) 
 		{
 			objects = (List<object>)output;
 		}
@@ -267,7 +266,7 @@ public class GameControl : MonoBehaviour {
 			// Check whether the friends list already has the user.
 			// This will happen if the user already plays the game or gets downloaded
 			// before they install the app
-			scores.Add((object)thisUser);
+			scores.Add(thisUser);
 			// This check avoids starting a second download for a known friend. The callback checks
 			// again because several downloads for one id can be in flight, and Dictionary.Add
 			// throws on a duplicate key.
@@ -463,18 +462,17 @@ public class GameControl : MonoBehaviour {
 		{
 			
 			var dict = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-			object obj = 0;
 			
 			Util.Log("Result :: "+result.RawResult);
 			// Log if user cancelled the application request
-			if (dict.TryGetValue("cancelled", out obj))
+			if (dict.TryGetValue("cancelled", out _))
 			{
 				Util.Log("Request cancelled");
 				return;
 			}
 			
 			// Log the appRequest ID
-			if (dict.TryGetValue("request", out obj))
+			if (dict.TryGetValue("request", out _))
 			{
 				AddPopupMessage("Request Sent", ChallengeDisplayTime);
 
@@ -493,18 +491,17 @@ public class GameControl : MonoBehaviour {
 		{
 
 			var dict = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-			object obj = 0;
 			
 			Util.Log("Result :: "+result.RawResult);
 			// Log if user cancelled the application request
-			if (dict.TryGetValue("cancelled", out obj))
+			if (dict.TryGetValue("cancelled", out _))
 			{
 				Util.Log("Request cancelled");
 				return;
 			}
 			
 			// Log the appRequest ID
-			if (dict.TryGetValue("request", out obj))
+			if (dict.TryGetValue("request", out _))
 			{
 				AddPopupMessage("Request Sent", ChallengeDisplayTime);
 				

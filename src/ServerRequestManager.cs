@@ -52,8 +52,7 @@ public class ServerRequestManager : MonoSingleton<ServerRequestManager>
 		{
 			Dictionary<string, object> responseDictionary = MiniJSON.Json.Deserialize(System.Text.Encoding.UTF8.GetString (www.bytes)) as Dictionary<string, object>;
 			
-			object errorCode="";
-			if(responseDictionary != null && responseDictionary.TryGetValue("code", out errorCode))
+			if(responseDictionary != null && responseDictionary.TryGetValue("code", out object errorCode))
 			{
 				// Success means code equals the string "200"; a numeric 200 from the JSON would
 				// not match.
@@ -140,23 +139,21 @@ public class ServerRequestManager : MonoSingleton<ServerRequestManager>
 			{
 				Dictionary<string, object> responseDictionary = MiniJSON.Json.Deserialize(System.Text.Encoding.UTF8.GetString (get.bytes)) as Dictionary<string, object>;
 
-				object errorCode="",internalError="";
 				//first check if the response has code string ,
 				//this is generally returned if domain is up but there is some failure on the server
-				if(responseDictionary != null && responseDictionary.TryGetValue("code", out errorCode))
+				if(responseDictionary != null && responseDictionary.TryGetValue("code", out object errorCode))
 				{
 					//code = "200" means "request was successfull"
 					if(errorCode.Equals("200"))
 					{
 						Debug.Log("Successfully got Score");
-						object score=null;
-						if(responseDictionary.TryGetValue("value", out score))
+						if(responseDictionary.TryGetValue("value", out object score))
 						{
 							// Cached under the raw id so results match FBUser ids.
 							_friendsScoreCache.Add(new FbScore( user.Id, score.ToString()));
 						}
 					}
-					else if(responseDictionary.TryGetValue("error", out internalError))
+					else if(responseDictionary.TryGetValue("error", out object internalError))
 					{
 						Debug.Log("Internal Error: "+internalError); 
 					}
