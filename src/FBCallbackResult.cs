@@ -21,7 +21,7 @@ public class FBCallbackResult<T>
     /// <summary>
     /// Code 1 means success, matching the check in FBConnect.OnPermissionsResult.
     /// </summary>
-    public FBCallbackResult(T in_data) : this(in_data, 1, "")
+    public FBCallbackResult(T in_data) : this(in_data, FBWrapper.OK, "")
     {
     }
 }

@@ -37,7 +37,7 @@ public class FBConnect : MonoBehaviour
     private void OnPermissionsResult(FBCallbackResult<IList<FBPermission>> result)
     {
         // Code 1 is the success code, and is the default given by FBCallbackResult.
-        if (result.code == 1)
+        if (result.code == FBWrapper.OK)
         {
             foreach (FBPermission p in result.data)
             {
