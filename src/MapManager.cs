@@ -242,10 +242,10 @@ public class MapManager : MonoSingleton<MapManager>
 
                         // levels completed event
                         MonoSingleton<UserDataManager>.Instance.gameProgress.levelsCompleted++;
-                        var eventData2 = new Dictionary<string, object> {
+                        var levelsCompletedEventData = new Dictionary<string, object> {
                             { "levels_completed", MonoSingleton<UserDataManager>.Instance.gameProgress.levelsCompleted }
                         };
-                        MonoSingleton<AnalyticsManager>.Instance.ReportEvent_Gameplay(EAnalyticEvent.LevelsCompleted, eventData2);
+                        MonoSingleton<AnalyticsManager>.Instance.ReportEvent_Gameplay(EAnalyticEvent.LevelsCompleted, levelsCompletedEventData);
                     }
 
                     MonoSingleton<AchievementManager>.Instance.UpdateAchievementsStatus();
@@ -410,9 +410,9 @@ public class MapManager : MonoSingleton<MapManager>
         FileStream dataStream = new FileStream(Application.persistentDataPath + "/leveldata.dat", FileMode.OpenOrCreate, FileAccess.Write);
         try
         {
-            var stream = new BinaryWriter(dataStream);
-            stream.Write(System.Convert.FromBase64String(data));
-            stream.Close();
+            var writer = new BinaryWriter(dataStream);
+            writer.Write(System.Convert.FromBase64String(data));
+            writer.Close();
         }
         catch (System.Runtime.Serialization.SerializationException e)
         {
@@ -611,10 +611,10 @@ public class FbScore
         Scores = new List<int>();
         for (int i = 1; i <= data.Count; i++)
         {
-            MapLevelData data2 = data.Where(t => t.Level == i).FirstOrDefault();
-            Scores.Add(data2.Score);
-            if (!data2.Completed && CurrentLevel == 0)
-                CurrentLevel = data2.Level;
+            MapLevelData levelData = data.Where(t => t.Level == i).FirstOrDefault();
+            Scores.Add(levelData.Score);
+            if (!levelData.Completed && CurrentLevel == 0)
+                CurrentLevel = levelData.Level;
         }
     }
 
