@@ -245,9 +245,9 @@ public class StringTable
 
 	public static void LoadDefault ()
 	{
-		TextAsset Data = Resources.Load (DefaultLocation, typeof (TextAsset)) as TextAsset;
+		TextAsset asset = Resources.Load (DefaultLocation, typeof (TextAsset)) as TextAsset;
 		// A missing or unreadable table gives an empty one, so reads return "" and don't load again.
-		if ((Data == null || !Load (Data)) && StringTable.Data == null)
+		if ((asset == null || !Load (asset)) && StringTable.Data == null)
 			StringTable.Data = new StringTableData();
 	}
 
