@@ -200,25 +200,25 @@ public class LevelTask
 		// Every stat except coins, distance and score is read from the shared trigger data, so
 		// these counters are cumulative across sessions and only meaningful as differences from
 		// PreviousValue.
-		EnvironmentTriggerData EnvironmentTriggerData = UserDataManager.globalTriggerData;
+		EnvironmentTriggerData triggerData = UserDataManager.globalTriggerData;
 
 		switch(Type)
 		{
 			case TaskType.coinHits: return UserDataManager.Coins;
-			case TaskType.bigCoinHits: return EnvironmentTriggerData.bigCoinHits;
-			case TaskType.jumpedTacos: return EnvironmentTriggerData.jumpedTacos;
-			case TaskType.jumpedVallasBajas: return EnvironmentTriggerData.jumpedVallaBaja;
-			case TaskType.jumpedVochos: return EnvironmentTriggerData.jumpedVochos;
-			case TaskType.jumpedJettas: return EnvironmentTriggerData.jumpedJettas;
-			case TaskType.nearMissVochos: return EnvironmentTriggerData.nearMissVocho;
-			case TaskType.nearMissJettas: return EnvironmentTriggerData.nearMissJetta;
-            case TaskType.nearMissPeseros: return EnvironmentTriggerData.nearMissPesero;
-			case TaskType.nearMissTacos: return EnvironmentTriggerData.nearMissTacos;
-			case TaskType.nearMissVallaAlta: return EnvironmentTriggerData.nearMissVallaAlta;
-			case TaskType.nearMissVallaBaja: return EnvironmentTriggerData.nearMissVallaBaja;
-            case TaskType.VallaAltaSlide: return EnvironmentTriggerData.vallaAltaSlide;
-            case TaskType.AngelReached: return EnvironmentTriggerData.angelReached;
-            case TaskType.BellasArtesReached: return EnvironmentTriggerData.bellasArtesReachedn;
+			case TaskType.bigCoinHits: return triggerData.bigCoinHits;
+			case TaskType.jumpedTacos: return triggerData.jumpedTacos;
+			case TaskType.jumpedVallasBajas: return triggerData.jumpedVallaBaja;
+			case TaskType.jumpedVochos: return triggerData.jumpedVochos;
+			case TaskType.jumpedJettas: return triggerData.jumpedJettas;
+			case TaskType.nearMissVochos: return triggerData.nearMissVocho;
+			case TaskType.nearMissJettas: return triggerData.nearMissJetta;
+            case TaskType.nearMissPeseros: return triggerData.nearMissPesero;
+			case TaskType.nearMissTacos: return triggerData.nearMissTacos;
+			case TaskType.nearMissVallaAlta: return triggerData.nearMissVallaAlta;
+			case TaskType.nearMissVallaBaja: return triggerData.nearMissVallaBaja;
+            case TaskType.VallaAltaSlide: return triggerData.vallaAltaSlide;
+            case TaskType.AngelReached: return triggerData.angelReached;
+            case TaskType.BellasArtesReached: return triggerData.bellasArtesReachedn;
 			// Distance is truncated to whole meters before comparing against the integer target.
 			case TaskType.runMeters: return (int)MonoSingleton<UserDataManager>.Instance.gameProgress.totalDistance;
 			// Score is truncated to an integer; very large scores beyond int range would not
@@ -226,16 +226,16 @@ public class LevelTask
 			case TaskType.scorePoints: return (int)GameManager.Score;
 
                 // BEACH
-            case TaskType.ChichenItzaReached: return EnvironmentTriggerData.chichenItzaReached;
-            case TaskType.NohochMulReached: return EnvironmentTriggerData.nohochMulReached;
-            case TaskType.nearMissMayanCalendar: return EnvironmentTriggerData.nearMissMayanCalendar;
-            case TaskType.nearMissMask: return EnvironmentTriggerData.nearMissMask;
-            case TaskType.nearMissBeachSign: return EnvironmentTriggerData.nearMissBeachSign;
-            case TaskType.nearMissJetSki: return EnvironmentTriggerData.nearMissJetSki;
-            case TaskType.nearMissJeep: return EnvironmentTriggerData.nearMissJeep;
-            case TaskType.slideBeachSign: return EnvironmentTriggerData.slideBeachSign;
-            case TaskType.jumpMayanCalendar: return EnvironmentTriggerData.jumpedMayanCalendar;
-            case TaskType.jumpJetSki: return EnvironmentTriggerData.jumpedJetSki;
+            case TaskType.ChichenItzaReached: return triggerData.chichenItzaReached;
+            case TaskType.NohochMulReached: return triggerData.nohochMulReached;
+            case TaskType.nearMissMayanCalendar: return triggerData.nearMissMayanCalendar;
+            case TaskType.nearMissMask: return triggerData.nearMissMask;
+            case TaskType.nearMissBeachSign: return triggerData.nearMissBeachSign;
+            case TaskType.nearMissJetSki: return triggerData.nearMissJetSki;
+            case TaskType.nearMissJeep: return triggerData.nearMissJeep;
+            case TaskType.slideBeachSign: return triggerData.slideBeachSign;
+            case TaskType.jumpMayanCalendar: return triggerData.jumpedMayanCalendar;
+            case TaskType.jumpJetSki: return triggerData.jumpedJetSki;
 		}
 
 		// Unlisted task types report 0, so such a task only counts as completed when targetValue
