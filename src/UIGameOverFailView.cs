@@ -53,8 +53,8 @@ public class UIGameOverFailView : UINotificationView
     {
         if(MonoSingleton<UserDataManager>.Instance.CurrentLevel != null && MonoSingleton<UserDataManager>.Instance.CurrentLevel.Missions.Length > 0)
         {
-            float _coins = MonoSingleton<UserDataManager>.Instance.gameProgress.currentGameCoins;
-            float _score = MonoSingleton<UserDataManager>.Instance.gameProgress.distance;
+            float coins = MonoSingleton<UserDataManager>.Instance.gameProgress.currentGameCoins;
+            float score = MonoSingleton<UserDataManager>.Instance.gameProgress.distance;
             float progress = MonoSingleton<MissionManager>.Instance.GetTotalProgress();
             float t = 0;
 
@@ -63,15 +63,15 @@ public class UIGameOverFailView : UINotificationView
             while (t < 1)
             {
                 t += Time.deltaTime / 1;
-                CoinsLabel.text = Mathf.Lerp(0, _coins, t).ToString("# ##0");
-                ScoreLabel.text = Mathf.Lerp(0, _score, t).ToString("# ##0");
+                CoinsLabel.text = Mathf.Lerp(0, coins, t).ToString("# ##0");
+                ScoreLabel.text = Mathf.Lerp(0, score, t).ToString("# ##0");
                 yield return 0;
             }
 
             // Compared with the saved score, which is still the old best at this point.
-            if(_score > MonoSingleton<UserDataManager>.Instance.CurrentLevelData.Score)
+            if(score > MonoSingleton<UserDataManager>.Instance.CurrentLevelData.Score)
             {
-                HighScoreLabel.text = _score.ToString("# ##0");
+                HighScoreLabel.text = score.ToString("# ##0");
             }
 
             t = 0;
