@@ -69,13 +69,13 @@ public class UIGameOverWinView : UINotificationView
 			// Levels are 1-based but each friend's Scores array is 0-based, so level 3 reads
 			// Scores[2]; a friend whose array is shorter than the level throws here.
 			int selectedLevel = UserDataManager.Instance.CurrentLevelData.Level-1;
-			List<FbScore> tempList = ServerRequestManager.Instance.FriendsScoreCache.OrderByDescending(t => t.Scores[selectedLevel]).ToList();
+			List<FbScore> rankedFriends = ServerRequestManager.Instance.FriendsScoreCache.OrderByDescending(t => t.Scores[selectedLevel]).ToList();
 			for(int i = 0; i < FbFriendsRankin.Length; i++)
 			{
 				// Slots beyond the friend count, or for friends with no score on this level, are
 				// cleared with an empty id and zero.
-				if(i < tempList.Count && tempList[i].Scores[selectedLevel] > 0)
-					FbFriendsRankin[i].SetData(tempList[i].FbID, tempList[i].Scores[selectedLevel]);
+				if(i < rankedFriends.Count && rankedFriends[i].Scores[selectedLevel] > 0)
+					FbFriendsRankin[i].SetData(rankedFriends[i].FbID, rankedFriends[i].Scores[selectedLevel]);
 				else
 					FbFriendsRankin[i].SetData("", 0);
 			}
@@ -196,11 +196,11 @@ public class UIGameOverWinView : UINotificationView
 	private void OnFriendsScoreLoaded(List<FbScore> scores)
 	{
 		int selectedLevel = UserDataManager.Instance.CurrentLevelData.Level - 1;
-		List<FbScore> tempList = scores.OrderByDescending(t => t.Scores[selectedLevel]).ToList();
+		List<FbScore> rankedFriends = scores.OrderByDescending(t => t.Scores[selectedLevel]).ToList();
 		for(int i = 0; i < FbFriendsRankin.Length; i++)
 		{
-			if(i < tempList.Count && tempList[i].Scores[selectedLevel] > 0)
-				FbFriendsRankin[i].SetData(tempList[i].FbID, tempList[i].Scores[selectedLevel]);
+			if(i < rankedFriends.Count && rankedFriends[i].Scores[selectedLevel] > 0)
+				FbFriendsRankin[i].SetData(rankedFriends[i].FbID, rankedFriends[i].Scores[selectedLevel]);
 			else
 				FbFriendsRankin[i].SetData("", 0);
 		}

@@ -71,11 +71,11 @@ public class UILevelSelectorView : UINotificationView {
 		{
 			// Same level-to-index shift as the result screen: level 1 reads Scores[0].
 			int selectedLevel = UserDataManager.Instance.CurrentLevelData.Level-1;
-			List<FbScore> tempList = ServerRequestManager.Instance.FriendsScoreCache.OrderByDescending(t => t.Scores[selectedLevel]).ToList();
+			List<FbScore> rankedFriends = ServerRequestManager.Instance.FriendsScoreCache.OrderByDescending(t => t.Scores[selectedLevel]).ToList();
 			for(int i = 0; i < FbFriendsRankin.Length; i++)
 			{
-				if(i < tempList.Count && tempList[i].Scores[selectedLevel] > 0)
-					FbFriendsRankin[i].SetData(tempList[i].FbID, tempList[i].Scores[selectedLevel]);
+				if(i < rankedFriends.Count && rankedFriends[i].Scores[selectedLevel] > 0)
+					FbFriendsRankin[i].SetData(rankedFriends[i].FbID, rankedFriends[i].Scores[selectedLevel]);
 				else
 					FbFriendsRankin[i].SetData("", 0);
 			}
@@ -119,11 +119,11 @@ public class UILevelSelectorView : UINotificationView {
 	private void OnFriendsScoreLoaded(List<FbScore> scores)
 	{
 		int selectedLevel = UserDataManager.Instance.CurrentLevelData.Level - 1;
-		List<FbScore> tempList = scores.OrderByDescending(t => t.Scores[selectedLevel]).ToList();
+		List<FbScore> rankedFriends = scores.OrderByDescending(t => t.Scores[selectedLevel]).ToList();
 		for(int i = 0; i < FbFriendsRankin.Length; i++)
 		{
-			if(i < tempList.Count && tempList[i].Scores[selectedLevel] > 0)
-				FbFriendsRankin[i].SetData(tempList[i].FbID, tempList[i].Scores[selectedLevel]);
+			if(i < rankedFriends.Count && rankedFriends[i].Scores[selectedLevel] > 0)
+				FbFriendsRankin[i].SetData(rankedFriends[i].FbID, rankedFriends[i].Scores[selectedLevel]);
 			else
 				FbFriendsRankin[i].SetData("", 0);
 		}
