@@ -157,8 +157,7 @@ public class UIGameOverWinView : UINotificationView
 			// at random, since Random.Range with ints excludes the upper bound of 2.
 			if(progress >= 3f)
 			{			
-				int value2 = Random.Range(0,2);
-				switch(value2)
+				switch(Random.Range(0,2))
 				{
 				case 0:
 					AudioManager.PlayUISFX("alrator_voces_objetivoCompletado_02", 1f, 1f, false);
