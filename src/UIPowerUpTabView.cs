@@ -105,9 +105,9 @@ public class UIPowerUpTabView : UITabView
             switch(Items[CurrentItem].ID){
                 case "MAGNET":
                     MonoSingleton<UserDataManager>.Instance.gameProgress.MagnetUnlock = true;
-                    var publicdata = new Dictionary<string, object>();
-                    publicdata.Add("item", "Magnet");
-                    MonoSingleton<AnalyticsManager>.Instance.ReportEvent_Gameplay(EAnalyticEvent.Store_Purchase, publicdata);
+                    var magnetdata = new Dictionary<string, object>();
+                    magnetdata.Add("item", "Magnet");
+                    MonoSingleton<AnalyticsManager>.Instance.ReportEvent_Gameplay(EAnalyticEvent.Store_Purchase, magnetdata);
                     break;
                 case "SHIELD":
                     MonoSingleton<UserDataManager>.Instance.gameProgress.ShieldUnlock = true;
