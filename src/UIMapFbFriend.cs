@@ -16,7 +16,7 @@ public class UIMapFbFriend : MonoBehaviour {
 	{
 		// Car index 4 turns on Halloween decorations and 5 Valentine ones; children are searched
 		// including inactive ones so hidden decorations can be found.
-		if (UserDataManager.Instance.gameProgress.lastSelectedCar == 4)
+		if (UserDataManager.Instance.gameProgress.lastSelectedCar == (int)TrackSeasonSubItem.Hallowen)
 		{
 			foreach(SeasonUI ui in this.transform.GetComponentsInChildren<SeasonUI>(true))
 			{
@@ -26,7 +26,7 @@ public class UIMapFbFriend : MonoBehaviour {
 				}
 			}
 		}
-		else if (UserDataManager.Instance.gameProgress.lastSelectedCar == 5)
+		else if (UserDataManager.Instance.gameProgress.lastSelectedCar == (int)TrackSeasonSubItem.Valentine)
 		{
 			foreach (SeasonUI ui in this.transform.GetComponentsInChildren<SeasonUI>(true))
 			{
