@@ -207,7 +207,7 @@ public class Garage : MonoBehaviour
 	
 	public void UnlockCar()
 	{
-		var go = Instantiate( garageSmokePuff ) as GameObject;
+		var go = Instantiate( garageSmokePuff );
 		go.transform.position = Vector3.zero;
 	}
 
