@@ -21,19 +21,19 @@ public class LocalizedUIText : MonoBehaviour
 	        return;
 	    }
 		
-		Text text = gameObject.GetComponent<Text>();
+		Text label = gameObject.GetComponent<Text>();
 		
 	    // All styles currently show the key text unchanged.
 	    switch(Style)
 	    {
 	        case LocalizedTextStyle.Caps:
-	            text.text = (keyValue);
+	            label.text = (keyValue);
 	            break;
 	        case LocalizedTextStyle.LowerCase:
-	            text.text = (keyValue);
+	            label.text = (keyValue);
 	            break;
 	        default:
-	            text.text = (keyValue);
+	            label.text = (keyValue);
 	            break;
 	    }
 	}
