@@ -75,7 +75,7 @@ public class UIConfigView : UINotificationView
 	void OnFriendListFetch( FBCallbackResult<IList<FBUser>> result )
 	{
 		// Only a result code of 1 leads to fetching friends' scores.
-		if(result.code == 1)
+		if(result.code == FBWrapper.OK)
 		{
 			MonoSingleton<ServerRequestManager>.Instance.GetFirendsScores(result.data);
 		}

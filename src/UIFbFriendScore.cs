@@ -27,7 +27,7 @@ public class UIFbFriendScore : MonoBehaviour
     protected void OnPickReturn (FBCallbackResult<Texture> result)
     {
         // Only code 1 applies the texture; on any other result the picture stays as it was.
-        if (result.code == 1)
+        if (result.code == FBWrapper.OK)
         {
             ProfilePic.gameObject.SetActive(true);
             ProfilePic.texture = result.data;

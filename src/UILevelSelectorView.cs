@@ -109,7 +109,7 @@ public class UILevelSelectorView : UINotificationView {
 
 	private void OnFriendListFetch(FBCallbackResult< IList<FBUser>> result)
 	{
-		if(result.code == 1)
+		if(result.code == FBWrapper.OK)
 		{
 			ServerRequestManager.Instance.GetFirendsScores(result.data);
 		}

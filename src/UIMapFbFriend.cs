@@ -54,7 +54,7 @@ public class UIMapFbFriend : MonoBehaviour {
 	protected void OnPickReturn(FBCallbackResult<Texture> result)
 	{
 		// profile pic downloaded
-		if (result.code == 1) {
+		if (result.code == FBWrapper.OK) {
 			ProfilePic.gameObject.SetActive (true);
 			ProfilePic.texture = result.data;
 		}

@@ -103,7 +103,7 @@ public class UIMapView : UISceneView {
 
 	private void OnFriendListFetch(FBCallbackResult< IList<FBUser>> result)
 	{
-		if(result.code == 1)
+		if(result.code == FBWrapper.OK)
 		{
 			ServerRequestManager.Instance.GetFirendsScores(result.data);
 		}
